@@ -26,7 +26,7 @@ namespace game
 		public GameObject water_fairy_button;
 
 		private GameObject current_button = null;
-		private BUILD_PANEL_TYPE current_panel_type = BUILD_PANEL_TYPE.GROUND;
+		private BUILD_PANEL_TYPE current_panel_type = BUILD_PANEL_TYPE.BUILD_PANEL_GROUND;
 
 		/// <summary>
 		/// These are public, so designers can preset them in the Inspector. The ground and water
@@ -391,7 +391,7 @@ namespace game
 			}
 
 			// Any type other than GROUND shows the water set.
-			if (_type == BUILD_PANEL_TYPE.GROUND) {
+			if (_type == BUILD_PANEL_TYPE.BUILD_PANEL_GROUND) {
 
 				mill_button.gameObject.SetActive (true);
 				lumbercamp_button.gameObject.SetActive (true);

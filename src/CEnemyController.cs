@@ -43,7 +43,7 @@ public class EnemyBase
 			{
 				current_count++;//количество врагов в текущей мере
 				GameObject new_enemy;
-				if(enemy_type==E_ENEMY_TYPES.ENEMY_MOUSE)
+				if(enemy_type==E_ENEMY_TYPES.ENEMY_SPIRIT)
 					new_enemy=Object.Instantiate(Resources.Load("spirit")) as GameObject;
 				else if(enemy_type==E_ENEMY_TYPES.ENEMY_GOBLIN)
 					new_enemy=Object.Instantiate(Resources.Load("goblin")) as GameObject;

@@ -260,4 +260,65 @@ namespace game
 	    HASH_NOT_FOUND,
 	    HASH_DOES_NOT_MATCH,
 	}
+
+    /// <summary>
+    /// Game-wide settings and the mouse cursor; kept across scenes, and a second instance
+    /// destroys itself.
+    /// </summary>
+    public class CGameController : MonoBehaviour
+    {
+        public static CGameController Instance {get; private set;}
+
+        /// <summary>
+        /// Level being played: over 100 is an A level and over 1000 a B level.
+        /// </summary>
+        public int current_level;
+        public bool COLLECTOR_MODE;
+        public bool PELLARA_MODE;
+        public bool GAME_PLAY_CHEATS;
+        public bool DEMO_BUILD;
+
+        private CURSOR_TYPE current_cursor = CURSOR_TYPE.GAME_CURSOR;
+        private bool is_system_cursor;
+
+        void Awake()
+        {
+            if (Instance != null && Instance != this)
+            {
+                Destroy(gameObject);
+                return;
+            }
+
+            Instance = this;
+            DontDestroyOnLoad(gameObject);
+        }
+
+        /// <summary>
+        /// Shows the cursor of that type, a texture in Resources named after the type in lower
+        /// case ("hit_cursor"). While the system cursor is chosen the type is only remembered.
+        /// </summary>
+        public void setCursor(CURSOR_TYPE _type)
+        {
+            current_cursor = _type;
+            if (is_system_cursor)
+                return;
+
+            Texture2D texture = null;
+            if (_type != CURSOR_TYPE.SYSTEM_CURSOR)
+                texture = Resources.Load<Texture2D>(_type.ToString().ToLowerInvariant());
+            Cursor.SetCursor(texture, Vector2.zero, CursorMode.Auto);
+        }
+
+        /// <summary>
+        /// true shows the system cursor; false brings back the game cursor last set.
+        /// </summary>
+        public void setSystemCursor(bool b)
+        {
+            is_system_cursor = b;
+            if (b)
+                Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
+            else
+                setCursor(current_cursor);
+        }
+    }
 }

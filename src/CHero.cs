@@ -47,7 +47,7 @@ namespace game{
 		{
 			base.Update();
 			// While fighting, state changes are frozen; the fight coroutine resumes them.
-			if(state!=E_HERO_STATE.E_IDLE && !is_fight_state)
+			if(state!=E_HERO_STATE.E_HERO_WAIT && !is_fight_state)
 				goToNextState();
 		}
 		
@@ -121,7 +121,7 @@ namespace game{
 		/// </summary>
 		public bool isFreeState()//check, wether hero has something else to do
 		{
-			return (state==E_HERO_STATE.E_IDLE || state==E_HERO_STATE.E_HERO_WAIT_AFTER || state==E_HERO_STATE.E_HERO_MOVE_FROM )&& !is_fight_state;
+			return (state==E_HERO_STATE.E_HERO_WAIT || state==E_HERO_STATE.E_HERO_WAIT_AFTER || state==E_HERO_STATE.E_HERO_MOVE_FROM )&& !is_fight_state;
 		} 
 		
 	
@@ -209,8 +209,8 @@ namespace game{
 				if(!isMoving)
 				{
 					setIdleState("stay"); //появляеться на начальной точке
-					// E_HERO_WAIT is not E_IDLE, so Update keeps calling goToNextState, which then
-					// does nothing.
+					// Back home in E_HERO_WAIT the hero is free again, and Update stops calling
+					// goToNextState.
 					state=E_HERO_STATE.E_HERO_WAIT;
 				}
 				break;

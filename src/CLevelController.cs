@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using SmartLocalization;
 
 namespace game
 {
@@ -401,7 +400,7 @@ public class CLevelController : MonoBehaviour
 		return count;
 	}
 
-	public void addInventoryObject(string _name, int _count, bool _need_show)
+	public void addInventoryObject(string _name, int _count, bool _need_show = true)
 	{
 		if (_need_show)
 		{

@@ -352,7 +352,7 @@ namespace game
                 for (int i = 0; i < workersCount; i++)
                 {
                     CWorker w = workers[i];
-                    if (w.getCurrentState() == E_WORKER_STATE.E_IDLE)
+                    if (w.getCurrentState() == E_WORKER_STATE.E_WAIT)
                         total++;
                 }
                 for (int i = 1; i <= inGameMaxWorkers; i++)

@@ -6,7 +6,7 @@ namespace game
 {
     public class CWorker : CPeople
     {
-        private E_WORKER_STATE state = E_WORKER_STATE.E_NULL_STATE; //Текущее состояние рабочего
+        private E_WORKER_STATE state = E_WORKER_STATE.E_WAIT; //Текущее состояние рабочего
         private float work_max_timer = 1.0f; //Установленное время работы с объектом
         private float wait_after_max_timer; //Установленное время ожидания после работы
         private float wait_after_current_timer = 0.0f; //Текущее время ожидания
@@ -62,8 +62,8 @@ namespace game
         new void Update()
         {
             base.Update();
-            // E_NULL_STATE means the worker has never been given a target, so no step runs.
-            if (state != E_WORKER_STATE.E_NULL_STATE)
+            // E_WAIT means the worker is at home with no target, so no step runs.
+            if (state != E_WORKER_STATE.E_WAIT)
             {
                 goToNextState();
             }
@@ -133,7 +133,7 @@ namespace game
         {
             // A worker walking home with an empty bag can be sent out again; a worker carrying
             // goods cannot.
-            return (state == E_WORKER_STATE.E_NULL_STATE || state == E_WORKER_STATE.E_WAIT_AFTER
+            return (state == E_WORKER_STATE.E_WAIT || state == E_WORKER_STATE.E_WAIT_AFTER
                  || (state == E_WORKER_STATE.E_MOVE_FROM && bag.isEmpty()) ) ? true : false;
         }
 

@@ -1,0 +1,87 @@
+// Stand-in for the game engine: blank assets, renderers, animator, particles and audio (nothing is drawn or heard).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Sprite : Object { }
+    public class Texture2D : Object { }
+    public class AudioClip : Object { }
+    public class RuntimeAnimatorController : Object { }
+
+    public class TextAsset : Object
+    {
+        public string text { get; internal set; } = "";
+    }
+
+    /// Records the values set on it.
+    public class Material : Object
+    {
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+
+        public Material() { }
+        public Material(Material source)
+        {
+            name = source.name;
+            colors = new Dictionary<string, Color>(source.colors);
+            offsets = new Dictionary<string, Vector2>(source.offsets);
+        }
+
+        public void SetColor(string name, Color value) => colors[name] = value;
+        public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
+        public void SetTextureOffset(string name, Vector2 value) => offsets[name] = value;
+        public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
+    }
+
+    public class Renderer : Behaviour
+    {
+        Material _material;
+        public Material material { get => _material ??= new Material(); set => _material = value; }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    /// Records the state last played, its int parameters and the last trigger.
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        public string state { get; private set; }
+        public string lastTrigger { get; private set; }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
+        public void SetInteger(string name, int value) => ints[name] = value;
+        public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
+        public void SetTrigger(string name) => lastTrigger = name;
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public bool enableEmission { get; set; } = true;
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+        public void Clear() { }
+    }
+
+    /// Plays nothing: a started clip counts as playing until Stop or Pause.
+    public class AudioSource : Behaviour
+    {
+        bool paused;
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1;
+        public bool loop { get; set; }
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = true; paused = false; }
+        public void Stop() { isPlaying = false; paused = false; }
+        public void Pause() { if (isPlaying) { isPlaying = false; paused = true; } }
+        public void UnPause() { if (paused) { isPlaying = true; paused = false; } }
+    }
+}
