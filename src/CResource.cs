@@ -4,7 +4,7 @@ namespace game
 {
 	/// <summary>
 	/// An amount of each resource. The constructor takes them in RESOURCE_TYPE order: food, wood,
-	/// gold, crystal, repute.
+	/// gold, crystal, repute; no amount of crystal is kept.
 	/// </summary>
 	[Serializable]
 	public class CResource
@@ -12,7 +12,6 @@ namespace game
 		public int food;
 		public int wood;
 		public int gold;
-		public int crystal;
 		public int repute;
 
 		public CResource()
@@ -24,12 +23,11 @@ namespace game
 			food = _food;
 			wood = _wood;
 			gold = _gold;
-			crystal = _crystal;
 			repute = _repute;
 		}
 
 		/// <summary>
-		/// E_NONE_RESOURCE has no amount and gives 0.
+		/// E_CRYSTAL and E_NONE_RESOURCE have no amount and give 0.
 		/// </summary>
 		public int get(RESOURCE_TYPE _type)
 		{
@@ -38,7 +36,6 @@ namespace game
 				case RESOURCE_TYPE.E_FOOD: return food;
 				case RESOURCE_TYPE.E_WOOD: return wood;
 				case RESOURCE_TYPE.E_GOLD: return gold;
-				case RESOURCE_TYPE.E_CRYSTAL: return crystal;
 				case RESOURCE_TYPE.E_REPUTE: return repute;
 			}
 			return 0;
@@ -51,7 +48,6 @@ namespace game
 				case RESOURCE_TYPE.E_FOOD: food += _count; break;
 				case RESOURCE_TYPE.E_WOOD: wood += _count; break;
 				case RESOURCE_TYPE.E_GOLD: gold += _count; break;
-				case RESOURCE_TYPE.E_CRYSTAL: crystal += _count; break;
 				case RESOURCE_TYPE.E_REPUTE: repute += _count; break;
 			}
 		}
@@ -61,7 +57,6 @@ namespace game
 			food += _res.food;
 			wood += _res.wood;
 			gold += _res.gold;
-			crystal += _res.crystal;
 			repute += _res.repute;
 		}
 
@@ -73,7 +68,6 @@ namespace game
 			food -= _res.food;
 			wood -= _res.wood;
 			gold -= _res.gold;
-			crystal -= _res.crystal;
 			repute -= _res.repute;
 		}
 
@@ -82,7 +76,7 @@ namespace game
 		/// </summary>
 		public bool isNull()
 		{
-			return food == 0 && wood == 0 && gold == 0 && crystal == 0 && repute == 0;
+			return food == 0 && wood == 0 && gold == 0 && repute == 0;
 		}
 
 		public bool isNotNull()
@@ -95,8 +89,7 @@ namespace game
 		/// </summary>
 		public bool isLargerThan(CResource _need)
 		{
-			return food >= _need.food && wood >= _need.wood && gold >= _need.gold
-				&& crystal >= _need.crystal && repute >= _need.repute;
+			return food >= _need.food && wood >= _need.wood && gold >= _need.gold && repute >= _need.repute;
 		}
 	}
 }

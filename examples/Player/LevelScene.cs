@@ -173,9 +173,8 @@ namespace Player
             foreach (string kind in kinds)
             {
                 string k = kind;
-                stages.Add(Stage((water ? "build_water_" : "build_") + k, s =>
+                stages.Add(Stage("build_" + k, s =>
                 {
-                    s.stage_title = "build_" + k;
                     s.need.need_res = build_cost[k];
                     if (k == "fairy") s.need.need_object.Add(new CObjectCount("fairy", 1));
                     s.specific_function = "buildingReady";
@@ -251,7 +250,7 @@ namespace Player
             foreach (var skill in new[] { E_SKILL_TYPE.E_SKILL_FAST_SPEED, E_SKILL_TYPE.E_SKILL_FREEZE, E_SKILL_TYPE.E_SKILL_RANDOM_RES, E_SKILL_TYPE.E_SKILL_PLUS_WORKER, E_SKILL_TYPE.E_SKILL_MORE_RES_GOLD })
                 config.skills.Add(new CLevelConfig.Skill { skill = skill, reloadTime = 5 });
 
-            LevelHud.Build();
+            var hud = LevelHud.Build();
 
             // The waypoint graph.
             var waypoints = Obj("Waypoints");
@@ -286,6 +285,7 @@ namespace Player
             var bush = MapObject("bush", "bush", -4, -1.3f,
                 Stage("bush", s => { s.income.income_res = Res(food: 15); s.next_stage = 2; s.award_progress = "food_ready"; }),
                 Stage("bush_berries", s => { s.need.need_res = Res(gold: 5); s.income.income_res = Res(food: 15); }));
+            LevelHud.PointHintAt(hud, bush);
             MapObject("stone", "stone", -1, -1.3f,
                 Stage("stone", s => { s.worker_type = E_PEOPLE_TYPE.E_HERO; s.income.income_res = Res(wood: 20); s.next_stage = 1; s.worker_animation = "attack_"; }));
             BuildPlace("build_place", "build_place", 2, -1.3f, false, "default_stage");

@@ -28,7 +28,7 @@ namespace Player
         /// <summary>What a boot scene would hold: the objects kept across scenes, the scenes and the prefabs.</summary>
         public static void Boot(int level = 1)
         {
-            //TMP UnityEngine.Player.RegisterScene("menu", MenuScene.Build);
+            UnityEngine.Player.RegisterScene("menu", MenuScene.Build);
             UnityEngine.Player.RegisterScene("level", LevelScene.Build);
             LevelScene.RegisterPrefabs();
             if (Application.productName != "")
@@ -91,7 +91,8 @@ namespace Player
 
         static void MouseTo(GameObject go)
         {
-            UnityEngine.Player.MoveMouseToWorld(PointOf(go));
+            if (go.transform is RectTransform) UnityEngine.Player.MoveMouse(go.transform.position);
+            else UnityEngine.Player.MoveMouseToWorld(PointOf(go));
             UnityEngine.Player.Frame();
         }
 
@@ -101,7 +102,7 @@ namespace Player
             UnityEngine.Player.MouseDown(button);
             UnityEngine.Player.Frame();
             UnityEngine.Player.MouseUp(button);
-            UnityEngine.Player.Frame();
+            UnityEngine.Player.Frames(2);
         }
 
         /// <summary>Runs one command line; false after quit.</summary>

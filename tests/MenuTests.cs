@@ -1,0 +1,183 @@
+// Menu jobs M1-M4 and texts (L27), played through the start program's commands.
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using game;
+using Player;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuTests
+{
+    [DllImport("user32.dll")]
+    static extern IntPtr FindWindow(string className, string windowName);
+
+    readonly StringWriter errors = new StringWriter();
+    readonly string dir = Path.Combine(Path.GetTempPath(), "menu-test-" + Guid.NewGuid().ToString("N"));
+
+    public MenuTests()
+    {
+        UnityEngine.Player.DataPath = dir;
+        UnityEngine.Player.Error = errors;
+        Launch();
+    }
+
+    /// <summary>Starts the player on the menu, as the start command does; the saves in dir stay.</summary>
+    void Launch()
+    {
+        UnityEngine.Player.Reset();
+        Host.Boot();
+        UnityEngine.Player.RegisterScene("menu", MenuScene.Build);
+        SceneManager.LoadScene("menu");
+        UnityEngine.Player.Frame();
+    }
+
+    static string Run(params string[] lines)
+    {
+        var output = new StringWriter();
+        var host = new Host(output);
+        foreach (var line in lines) host.Run(line);
+        return output.ToString();
+    }
+
+    static string Show(string name) => UnityEngine.Player.Show(Host.Find(name));
+    static bool Shown(string name) => Host.Find(name).activeInHierarchy;
+    static string Text(string name) => Host.Find(name).GetComponent<Text>().text;
+    static bool On(string name) => Host.Find(name).GetComponent<Button>().interactable;
+    static string ProfileFile(string name, int difficulty) => "profile_" + name + "_" + difficulty + ".txt";
+
+    void Create(params string[] names)
+    {
+        foreach (var n in names)
+            Run(Shown("CreatePanel") ? "" : "click create_button", "type InputField " + n, "click OK");
+    }
+
+    [Fact]
+    public void L27_TextsComeFromTheDictionaryWithParameters()
+    {
+        Assert.Contains("Title \"Village Builder\"", Show("Canvas"));
+        Assert.Equal("Players", Text("Players/Text"));
+        Assert.Equal(" ", Text("Copyright"));
+        Assert.NotEqual(IntPtr.Zero, FindWindow(null, "Village Builder"));
+        Run("click Puzzle", "hover Piece4");
+        Assert.Equal("Found in level 3(A)", Text("Tip/Text"));
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void M1_CreateSelectDeletePlayersAndSwitchDifficulty()
+    {
+        Assert.True(Shown("CreatePanel"));
+        Assert.False(On("Cancel"));
+        Create("Ann", "Bob");
+        Assert.Equal(new[] { "Ann", "Bob", "" }, new[] { Text("Row0"), Text("Row1"), Text("Row2") });
+        Run("click Row0", "click Delete", "click Yes");
+        Assert.Equal(new[] { "Bob", "" }, new[] { Text("Row0"), Text("Row1") });
+        Assert.False(File.Exists(Path.Combine(dir, ProfileFile("Ann", 0))));
+        Run("click Row0", "click Play");
+        Assert.False(Shown("PlayerPanel"));
+        Run("click Players", "toggle Relax on");
+        Assert.Equal(1, CProfileManager.Instance.current_profile.getProperty("difficulty"));
+        Assert.True(File.Exists(Path.Combine(dir, ProfileFile("Bob", 1))));
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void M2_SettingsLoadApplyAndSave()
+    {
+        Create("Ann");
+        Run("click Settings");
+        Assert.Contains("Music =1", Show("SettingsPanel"));
+        Run("slider Music 0.3", "slider Sound 0.5", "toggle Cursor on", "click PlaySound", "click Save");
+        Assert.Equal(0.5f, CSoundManager.Instance.sound_volume);
+        Assert.Null(Cursor.texture);
+        var sample = Host.Find("SettingsPanel").GetComponent<AudioSource>();
+        Assert.True(sample.isPlaying);
+        Assert.Equal(0.5f, sample.volume);
+        Run("click Players", "toggle Relax on", "click Settings");
+        Assert.Contains("Music =0.3", Show("SettingsPanel"));
+
+        Launch();
+        Run("click Settings");
+        Assert.Contains("Sound =0.5", Show("SettingsPanel"));
+        Assert.Contains("Cursor [x]", Show("SettingsPanel"));
+        CScreenResolutionController.Instance.IsFailWindowed = true;
+        Run("toggle FullScreen off");
+        Assert.True(Shown("WarningPanel"));
+        Assert.Contains("FullScreen [x]", Show("SettingsPanel"));
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void M3_PuzzleBoardShowsFoundPiecesAndTipsForHiddenOnes()
+    {
+        Create("Ann");
+        CProfileManager.Instance.current_profile.setProperty("puzzle_part2", 1);
+        CProfileManager.Instance.saveProfile();
+        Run("click Puzzle", "hover Piece1");
+        Assert.Equal(0f, Host.Find("Piece1").GetComponent<Image>().color.a);
+        Assert.Equal(1f, Host.Find("Piece2").GetComponent<Image>().color.a);
+        Assert.Equal("Found in level 1", Text("Tip/Text"));
+        Run("hover Piece2");
+        Assert.False(Shown("Tip"));
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void M4_OnePanelAtATimeAndEscapeClosesIt()
+    {
+        Run("key Escape");
+        Assert.True(Shown("CreatePanel"));
+        Create("Ann");
+        Run("click Settings");
+        Assert.True(Shown("SettingsPanel"));
+        Assert.False(Shown("PlayerPanel"));
+        Run("click Puzzle");
+        Assert.False(Shown("SettingsPanel"));
+        Run("key Escape");
+        Assert.False(Shown("PuzzlePanel"));
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Theory]
+    [InlineData("missing")]
+    [InlineData("no hash")]
+    [InlineData("edited")]
+    public void DamagedSaveShowsTheErrorAndDropsThatPlayer(string damage)
+    {
+        Create("Ann", "Bob");
+        string bob = Path.Combine(dir, ProfileFile("Bob", 0));
+        string text = File.ReadAllText(bob);
+        if (damage == "missing") File.Delete(bob);
+        else if (damage == "no hash") File.WriteAllText(bob, text.Substring(0, text.IndexOf("hash=")));
+        else File.WriteAllText(bob, text.Replace("difficulty=0", "difficulty=1"));
+
+        Launch();
+        Assert.True(Shown("MessagePanel"));
+        Assert.Equal("This player's save is missing or damaged. The player was removed.", Text("Message"));
+        Assert.Equal(new[] { "Ann", "" }, new[] { Text("Row0"), Text("Row1") });
+        Assert.False(File.Exists(bob));
+        Assert.Equal("", errors.ToString());
+    }
+
+    [Fact]
+    public void PlayerNamesAreLettersAndDigitsUniqueAndNotEmpty()
+    {
+        Assert.False(On("OK"));
+        Run("type InputField A-n n!");
+        Assert.Equal("Ann", Host.Find("InputField").GetComponent<InputField>().text);
+        Run("click OK", "click Players", "click create_button");
+        Assert.False(On("OK"));
+        Run("type InputField Ann");
+        Assert.False(On("OK"));
+        Run("type InputField 2");
+        Assert.True(On("OK"));
+        Run("click OK");
+        Create("C", "D", "E");
+        Assert.Equal("E", Text("Row4"));
+        Assert.False(On("create_button"));
+        Assert.Equal("", errors.ToString());
+    }
+}
