@@ -69,15 +69,14 @@ public class CDialog : MonoBehaviour
 				CommonIncludes.getChildGameObject(dialog_panel,"right_hg").SetActive(false);
 			}
 			
-			// Both text fields are only found in this branch, so text_left and text_right stay
-			// null when the left person does not speak first.
-			if(is_left_first)
+			// Both text fields are found for either order; line 1 opens in the bubble of the person
+			// who speaks first (the left one when is_left_first, else the right one).
+			text_left=CommonIncludes.getChildGameObject(bubble_left.gameObject,"text").GetComponent<Text>();
+			text_right=CommonIncludes.getChildGameObject(bubble_right.gameObject,"text").GetComponent<Text>();
 			{
-				text_left=CommonIncludes.getChildGameObject(bubble_left.gameObject,"text").GetComponent<Text>();
-				text_right=CommonIncludes.getChildGameObject(bubble_right.gameObject,"text").GetComponent<Text>();
-				//sichtbar machen die linke Blase
-				bubble_left.gameObject.SetActive(true);
-				bubble_right.gameObject.SetActive(false);
+				//sichtbar machen die Blase der ersten Person
+				bubble_left.gameObject.SetActive(is_left_first);
+				bubble_right.gameObject.SetActive(!is_left_first);
 				//Text aus Sprache holen
 				string current_text=string.Empty;
 				if(TextReplaceController.instance)
@@ -92,7 +91,7 @@ public class CDialog : MonoBehaviour
 				else if(current_text=="-")//nächste Text vorlesen, damit Gui nicht wird
 					showNextString();
 				else
-					text_left.text=current_text;
+					(is_left_first?text_left:text_right).text=current_text;
 			}
 		}
 		else //kein Dialog

@@ -52,6 +52,23 @@ namespace game
 			}
 		}
 
+		/// <summary>
+		/// Sent after a scene load, once the scene's objects woke: a level's CLevelConfig is then
+		/// Instance, and the one of a level left is destroyed, so a scene with none plays nothing
+		/// new. The level's music is the clip named as its LEVEL_MUSIC_TYPE in lower case
+		/// ("forest_level"), looping at the profile's music volume.
+		/// </summary>
+		void OnLevelWasLoaded(int level)
+		{
+			if (Instance != this || !CLevelConfig.Instance)
+				return;
+
+			music_source.clip = Resources.Load<AudioClip>(CLevelConfig.Instance.music.ToString().ToLowerInvariant());
+			if (CProfileManager.Instance)
+				setMusicVolume(CProfileManager.Instance.current_profile.music_volume);
+			music_source.Play();
+		}
+
 		public void setSoundVolume(float volume)
 		{
 			sound_volume = volume;

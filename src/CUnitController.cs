@@ -219,14 +219,13 @@ namespace game
                 upgrade_button = null;
                 mouseExitButton();
             }
-            else {
-                mouseEnterUpgradeButton();
-            }
             // upgrade_stage stops at the last price entry, so further purchases keep that price
             // and every index into upgrade_price stays in range.
             if (upgrade_stage < upgrade_price.Count-1) {
                 upgrade_stage++;
             }
+            // The bubble of a button still shown now gives the next purchase's price.
+            if (upgrade_button != null) mouseEnterUpgradeButton();
             AudioSource audio = this.gameObject.GetComponent<AudioSource>();
             audio.clip = add_worker_sound;
             if (CSoundManager.Instance){

@@ -5,48 +5,30 @@ using System.Runtime.InteropServices;
 using game;
 using Player;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+
+namespace GameTests;
 
 public class MenuTests
 {
     [DllImport("user32.dll")]
     static extern IntPtr FindWindow(string className, string windowName);
 
-    readonly StringWriter errors = new StringWriter();
-    readonly string dir = Path.Combine(Path.GetTempPath(), "menu-test-" + Guid.NewGuid().ToString("N"));
+    readonly string dir = Directory.CreateTempSubdirectory("game-test").FullName;
+    Session s;
 
-    public MenuTests()
-    {
-        UnityEngine.Player.DataPath = dir;
-        UnityEngine.Player.Error = errors;
-        Launch();
-    }
+    public MenuTests() => Launch();
 
-    /// <summary>Starts the player on the menu, as the start command does; the saves in dir stay.</summary>
-    void Launch()
-    {
-        UnityEngine.Player.Reset();
-        Host.Boot();
-        UnityEngine.Player.RegisterScene("menu", MenuScene.Build);
-        SceneManager.LoadScene("menu");
-        UnityEngine.Player.Frame();
-    }
+    /// <summary>Starts the player on the menu again; the saves in dir stay.</summary>
+    void Launch() => s = new Session("menu", dir);
 
-    static string Run(params string[] lines)
-    {
-        var output = new StringWriter();
-        var host = new Host(output);
-        foreach (var line in lines) host.Run(line);
-        return output.ToString();
-    }
-
+    string Run(params string[] lines) => s.Run(lines);
     static string Show(string name) => UnityEngine.Player.Show(Host.Find(name));
     static bool Shown(string name) => Host.Find(name).activeInHierarchy;
     static string Text(string name) => Host.Find(name).GetComponent<Text>().text;
     static bool On(string name) => Host.Find(name).GetComponent<Button>().interactable;
-    static string ProfileFile(string name, int difficulty) => "profile_" + name + "_" + difficulty + ".txt";
+    string ProfileFile(string name, int difficulty) => Path.Combine(dir, "profile_" + name + "_" + difficulty + ".txt");
 
     void Create(params string[] names)
     {
@@ -63,7 +45,7 @@ public class MenuTests
         Assert.NotEqual(IntPtr.Zero, FindWindow(null, "Village Builder"));
         Run("click Puzzle", "hover Piece4");
         Assert.Equal("Found in level 3(A)", Text("Tip/Text"));
-        Assert.Equal("", errors.ToString());
+        Assert.Equal("", s.errors.ToString());
     }
 
     [Fact]
@@ -75,13 +57,13 @@ public class MenuTests
         Assert.Equal(new[] { "Ann", "Bob", "" }, new[] { Text("Row0"), Text("Row1"), Text("Row2") });
         Run("click Row0", "click Delete", "click Yes");
         Assert.Equal(new[] { "Bob", "" }, new[] { Text("Row0"), Text("Row1") });
-        Assert.False(File.Exists(Path.Combine(dir, ProfileFile("Ann", 0))));
+        Assert.False(File.Exists(ProfileFile("Ann", 0)));
         Run("click Row0", "click Play");
         Assert.False(Shown("PlayerPanel"));
         Run("click Players", "toggle Relax on");
         Assert.Equal(1, CProfileManager.Instance.current_profile.getProperty("difficulty"));
-        Assert.True(File.Exists(Path.Combine(dir, ProfileFile("Bob", 1))));
-        Assert.Equal("", errors.ToString());
+        Assert.True(File.Exists(ProfileFile("Bob", 1)));
+        Assert.Equal("", s.errors.ToString());
     }
 
     [Fact]
@@ -90,6 +72,7 @@ public class MenuTests
         Create("Ann");
         Run("click Settings");
         Assert.Contains("Music =1", Show("SettingsPanel"));
+        Assert.NotNull(Cursor.texture);
         Run("slider Music 0.3", "slider Sound 0.5", "toggle Cursor on", "click PlaySound", "click Save");
         Assert.Equal(0.5f, CSoundManager.Instance.sound_volume);
         Assert.Null(Cursor.texture);
@@ -107,7 +90,7 @@ public class MenuTests
         Run("toggle FullScreen off");
         Assert.True(Shown("WarningPanel"));
         Assert.Contains("FullScreen [x]", Show("SettingsPanel"));
-        Assert.Equal("", errors.ToString());
+        Assert.Equal("", s.errors.ToString());
     }
 
     [Fact]
@@ -116,13 +99,14 @@ public class MenuTests
         Create("Ann");
         CProfileManager.Instance.current_profile.setProperty("puzzle_part2", 1);
         CProfileManager.Instance.saveProfile();
-        Run("click Puzzle", "hover Piece1");
-        Assert.Equal(0f, Host.Find("Piece1").GetComponent<Image>().color.a);
-        Assert.Equal(1f, Host.Find("Piece2").GetComponent<Image>().color.a);
+        Run("click Puzzle");
+        Assert.Contains("Piece2 [puzzle_part2]", Show("Board"));
+        Assert.DoesNotContain("Piece1", Show("Board"));
+        Run("hover Piece1");
         Assert.Equal("Found in level 1", Text("Tip/Text"));
         Run("hover Piece2");
         Assert.False(Shown("Tip"));
-        Assert.Equal("", errors.ToString());
+        Assert.Equal("", s.errors.ToString());
     }
 
     [Fact]
@@ -138,7 +122,7 @@ public class MenuTests
         Assert.False(Shown("SettingsPanel"));
         Run("key Escape");
         Assert.False(Shown("PuzzlePanel"));
-        Assert.Equal("", errors.ToString());
+        Assert.Equal("", s.errors.ToString());
     }
 
     [Theory]
@@ -148,7 +132,7 @@ public class MenuTests
     public void DamagedSaveShowsTheErrorAndDropsThatPlayer(string damage)
     {
         Create("Ann", "Bob");
-        string bob = Path.Combine(dir, ProfileFile("Bob", 0));
+        string bob = ProfileFile("Bob", 0);
         string text = File.ReadAllText(bob);
         if (damage == "missing") File.Delete(bob);
         else if (damage == "no hash") File.WriteAllText(bob, text.Substring(0, text.IndexOf("hash=")));
@@ -159,7 +143,7 @@ public class MenuTests
         Assert.Equal("This player's save is missing or damaged. The player was removed.", Text("Message"));
         Assert.Equal(new[] { "Ann", "" }, new[] { Text("Row0"), Text("Row1") });
         Assert.False(File.Exists(bob));
-        Assert.Equal("", errors.ToString());
+        Assert.Equal("", s.errors.ToString());
     }
 
     [Fact]
@@ -178,6 +162,6 @@ public class MenuTests
         Create("C", "D", "E");
         Assert.Equal("E", Text("Row4"));
         Assert.False(On("create_button"));
-        Assert.Equal("", errors.ToString());
+        Assert.Equal("", s.errors.ToString());
     }
 }

@@ -15,13 +15,15 @@ namespace GameTests
         public readonly StringWriter errors = new StringWriter();
         readonly Player.Host host;
 
-        public Session(string scene, string data_path = null)
+        /// <param name="before_start">Runs after the scene woke and before its first frame (its Start messages).</param>
+        public Session(string scene, string data_path = null, Action before_start = null)
         {
             UnityEngine.Player.Reset();
             UnityEngine.Player.Error = errors;
             UnityEngine.Player.DataPath = data_path ?? Directory.CreateTempSubdirectory("game-test").FullName;
             Player.Host.Boot();
             SceneManager.LoadScene(scene);
+            if (before_start != null) before_start();
             UnityEngine.Player.Frame();
             host = new Player.Host(output);
         }

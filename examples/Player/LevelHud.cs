@@ -40,7 +40,7 @@ namespace Player
             Objectives(hud);
             Inventory(hud);
             Craft(hud);
-            Ui("skill_panel", hud, -500, -400, 500, 100);   // filled by the skills issue
+            SkillPanel(hud);
 
             // The hover bubble: CBubble reads title, need and income rows (res1-3, count1-3), weather.
             var bub = Image("bubble", hud, "bubble", 0, 0, 320, 170).gameObject;
@@ -147,6 +147,30 @@ namespace Player
             var bar = Image(name, parent, name.Replace("_image", "_bar"), x, 0, 130, 30);
             bar.fillAmount = 1;   // a filled image: CLevelTiming drains it
             return bar.gameObject;
+        }
+
+        /// <summary>
+        /// One skill button slot per skill of the level (five): CSkillPanel gives each its skill and
+        /// hides the slots left over. A slot is what CSkillButton.Awake reads: the Button on it, the
+        /// images SkillImage (its starting colour is the dimmed look), InactiveSkillImage and
+        /// InactivImage (filled images that the cooldown drains), found by name, and a ParticleSystem.
+        /// </summary>
+        static void SkillPanel(GameObject hud)
+        {
+            var go = Ui("skill_panel", hud, -500, -400, 500, 100);
+            go.AddComponent<CSkillPanel>().skill_time = 3;
+            for (int i = 1; i <= 5; i++)
+            {
+                var b = Button("skill_button" + i, go, null, null, -200 + 100 * (i - 1), 0);
+                ((RectTransform)b.transform).sizeDelta = new Vector2(90, 90);
+                var skill = b.gameObject.AddComponent<CSkillButton>();
+                skill.skill_press_clip = Resources.Load<AudioClip>("skill_press");
+                skill.skill_ready_clip = Resources.Load<AudioClip>("skill_ready");
+                Image("SkillImage", b.gameObject, null, 0, 0, 80, 80).color = new Color(0.5f, 0.5f, 0.5f, 1);
+                Image("InactiveSkillImage", b.gameObject, null, 0, 0, 80, 80);
+                Image("InactivImage", b.gameObject, "skill_inactive", 0, 0, 80, 80);
+                Particles("skill_ready_particle", b.gameObject);
+            }
         }
 
         static void Objectives(GameObject hud)

@@ -12,20 +12,21 @@ namespace Player
 {
     public static class LevelScene
     {
-        /// <summary>Waypoints: 0 is the castle door; 10 is guarded by the ruins and 12 lies behind them.</summary>
+        /// <summary>Waypoints: 0 is the castle door; 10 is guarded by the ruins and 12 lies behind them; 14 lies in the swamp.</summary>
         static readonly Vector3[] points =
         {
             new Vector3(-7, -2), new Vector3(-4, -2), new Vector3(-1, -2), new Vector3(2, -2), new Vector3(5, -2),
             new Vector3(-4, 1), new Vector3(-1, 1), new Vector3(2, 1), new Vector3(5, 1),
             new Vector3(-4, 3.5f), new Vector3(2, 3.5f), new Vector3(7, -2), new Vector3(5, 3.5f), new Vector3(7, 1),
+            new Vector3(-2.5f, -2),
         };
         static readonly int[,] edges =
         {
-            {0, 1}, {1, 2}, {2, 3}, {3, 4}, {4, 11}, {1, 5}, {2, 6}, {3, 7}, {4, 8},
+            {0, 1}, {1, 14}, {14, 2}, {2, 3}, {3, 4}, {4, 11}, {1, 5}, {2, 6}, {3, 7}, {4, 8},
             {5, 6}, {6, 7}, {7, 8}, {5, 9}, {7, 10}, {10, 12}, {8, 13}, {11, 13},
         };
 
-        public static readonly E_WEATHER_STATES[] weathers = { E_WEATHER_STATES.E_SUN, E_WEATHER_STATES.E_RAIN_CLOUD, E_WEATHER_STATES.E_WIND };
+        public static readonly E_WEATHER_STATES[] weathers = { E_WEATHER_STATES.E_SUN, E_WEATHER_STATES.E_RAIN_CLOUD, E_WEATHER_STATES.E_WIND, E_WEATHER_STATES.E_WAVE };
 
         public static void SetGoldTimes(CLevelsConfig levels)
         {
@@ -161,8 +162,10 @@ namespace Player
             string[] kinds = { "mill", "mine", "lumbercamp", "fairy" };
             var weather_of = new Dictionary<string, E_WEATHER_STATES>
             {
-                { "mill", water ? E_WEATHER_STATES.E_WIND : E_WEATHER_STATES.E_RAIN_CLOUD },
-                { "mine", E_WEATHER_STATES.E_SUN }, { "lumbercamp", E_WEATHER_STATES.E_RAIN_CLOUD }, { "fairy", E_WEATHER_STATES.E_SUN },
+                // The weathers that SpecificFunctions.buildingReady's arrow sprites point to.
+                { "mill", water ? E_WEATHER_STATES.E_WAVE : E_WEATHER_STATES.E_RAIN_CLOUD },
+                { "mine", water ? E_WEATHER_STATES.E_WAVE : E_WEATHER_STATES.E_WIND },
+                { "lumbercamp", water ? E_WEATHER_STATES.E_SUN : E_WEATHER_STATES.E_RAIN_CLOUD }, { "fairy", E_WEATHER_STATES.E_SUN },
             };
             var build_cost = new Dictionary<string, CResource>
             {
@@ -177,6 +180,8 @@ namespace Player
                 {
                     s.need.need_res = build_cost[k];
                     if (k == "fairy") s.need.need_object.Add(new CObjectCount("fairy", 1));
+                    // The site's picture goes when the building stands (breakBuilding shows it again).
+                    s.animation.finish_anim.Add(new CAnimationNode { node = "main_image", state = "invisible" });
                     s.specific_function = "buildingReady";
                     s.next_stage = 0;
                     s.next_stage_name = "default_" + k;
@@ -194,6 +199,9 @@ namespace Player
                     s.weather = weather_of[k];
                     s.worker_count = 0;
                     s.income.income_res = k == "mill" ? Res(food: 20) : k == "mine" ? Res(gold: 20) : Res(wood: 20);
+                    // The weather takes the full pile and the arrow goes; the next cycle grows it from res1.
+                    s.animation.finish_anim.Add(new CAnimationNode { node = k + "_image/res3", state = "invisible" });
+                    s.animation.finish_anim.Add(new CAnimationNode { node = "arrow", state = "hide" });
                     s.next_stage = 0;
                     s.next_stage_name = "default_" + k;
                 }));
@@ -293,7 +301,7 @@ namespace Player
             var mill = BuildPlace("mill", "build_place", -1, 1.7f, false, "default_mill");
             var ruins = MapObject("ruins", "ruins", 2, 4.1f,
                 Stage("ruins", s => { s.start_danger = true; s.need.need_res = Res(food: 10); s.end_danger = false; s.next_stage = -1; }));
-            MapObject("chest", "chest", 5, 4.1f, Stage("chest", s => { s.income.income_res = Res(gold: 30); }));
+            MapObject("chest", "chest", 5, 4.1f, Stage("chest", s => { s.income.income_res = Res(gold: 30); s.income.income_object.Add(new CObjectCount("craft_sun", 1)); }));
 
             var captive = MapObject("captive", "captive", -4, 4.1f, Stage("captive", s => { s.need.need_res = Res(food: 10); s.specific_function = "workerGoToCastle"; s.next_stage = -1; s.last_stage_visible = true; }));
             UnityEngine.Object.Destroy(captive.GetComponent<BoxCollider2D>());
@@ -337,7 +345,7 @@ namespace Player
                 Stage("swamp", s => { s.not_press = true; s.next_stage = 1; }));
             swamp.transform.position = new Vector3(-2.5f, -2, 0.5f);
             Sprite(Obj("ground_image", swamp.gameObject), "ground");
-            Obj("slow_zone", swamp.gameObject).AddComponent<PolygonCollider2D>().size = new Vector2(1.5f, 1);
+            Obj("slow_zone", swamp.gameObject, 0, 0, 0.5f).AddComponent<PolygonCollider2D>().size = new Vector2(1.5f, 1);   // behind the swamp, which takes the click
             swamp.gameObject.AddComponent<CSlowEffect>();
 
             var npc = MapObject("npc", "npc", -4, -3.3f, Stage("npc", s => { s.need.need_res = Res(gold: 50); s.income.income_res = Res(repute: 10); }));

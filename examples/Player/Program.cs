@@ -198,6 +198,10 @@ namespace Player
             {
                 output.WriteLine("missing argument: " + line);
             }
+            catch (NullReferenceException)
+            {
+                output.WriteLine(arg + " has no control for " + cmd);
+            }
             return true;
         }
 
@@ -229,6 +233,8 @@ namespace Player
                 Console.WriteLine("> " + line);
                 if (!host.Run(line)) break;
             }
+            // As the engine does when the application quits.
+            PlayerPrefs.Save();
             return 0;
         }
     }
