@@ -47,7 +47,7 @@ namespace game
         /// </summary>
         private bool readWay(int from, int to, bool first)
         {
-            if (from >= points.Count || to >= points.Count)
+            if (from < 0 || to < 0 || from >= points.Count || to >= points.Count)
                 return false;
             int type = 0; //точка на которой находимся сейчас
             int tempType; //точка в соседях
@@ -110,8 +110,10 @@ namespace game
         {
             bool haveDanger = false;
             List<int> answer = new List<int>();
-            // The result is ignored; an unreachable target is caught below by a null parent.
-            readWay(to, from, true);
+            // Search marks are reset but search_parent links are not, so without a route the
+            // walk below would follow links left by an earlier search.
+            if (!readWay(to, from, true))
+                return null;
             answer.Add(points[from].point_number);
             Point start = points[from].search_parent;  
             while (start != points[to])

@@ -39,10 +39,10 @@ public class MenuTests
     [Fact]
     public void L27_TextsComeFromTheDictionaryWithParameters()
     {
-        Assert.Contains("Title \"Village Builder\"", Show("Canvas"));
+        Assert.Contains("Title \"Village Game\"", Show("Canvas"));
         Assert.Equal("Players", Text("Players/Text"));
         Assert.Equal(" ", Text("Copyright"));
-        Assert.NotEqual(IntPtr.Zero, FindWindow(null, "Village Builder"));
+        Assert.NotEqual(IntPtr.Zero, FindWindow(null, "Village Game"));
         Run("click Puzzle", "hover Piece4");
         Assert.Equal("Found in level 3(A)", Text("Tip/Text"));
         Assert.Equal("", s.errors.ToString());

@@ -299,6 +299,13 @@ namespace Player
                     hint_text = "hint_bush", arrow_type = TutorialArrowType.arrow_top, duration = 10f,
                     hint_transform = lc.food_text.rectTransform,
                 },
+                // Then one over the gold counter, closed after its duration (or by a click). Names
+                // left unset are empty, as the inspector leaves them.
+                new TutorialHint
+                {
+                    start_object_name = "", finish_object_name = "", hint_text = "hint_gold", arrow_type = TutorialArrowType.arrow_top, duration = 5f,
+                    hint_transform = lc.gold_text.rectTransform,
+                },
             };
         }
 

@@ -209,6 +209,12 @@ namespace Player
             stages.Add(Stage("wait_fairy", s => { s.income.income_object.Add(new CObjectCount("crystals", 1)); s.next_stage = 0; s.next_stage_name = "wait_fairy"; }));
             var obj = MapObject(name, config_name, x, y, stages.ToArray());
             obj.config.setStageByName(start_stage);
+            if (start_stage == "default_mill")
+            {
+                // A mill placed ready: the first upgrade price that buildingReady gives a new one.
+                obj.config.upgrade_price.need.need_res = Res(wood: 60, gold: 20);
+                obj.config.upgrade_price.income = Res(food: 35);
+            }
             foreach (string kind in kinds)
             {
                 var image = Obj(kind + "_image", obj.gameObject);
@@ -216,7 +222,8 @@ namespace Player
                 foreach (string part in new[] { "static_anim", "res_default", "res0", "res1", "res2", "res3" })
                 {
                     var piece = Obj(part, image);
-                    Sprite(piece, kind + "_" + part).enabled = false;
+                    // A building placed ready shows its picture and first pile, as buildingReady does.
+                    Sprite(piece, kind + "_" + part).enabled = start_stage == "default_" + kind && (part == "static_anim" || part == "res_default" || part == "res0");
                     Sprite(Obj("pile", piece), kind + "_pile").enabled = false;
                 }
             }
@@ -246,7 +253,7 @@ namespace Player
             config.ground_fairy_lock = true;
             config.water_mine_lock = true;
             config.music = LEVEL_MUSIC_TYPE.FOREST_LEVEL;
-            config.next_cartoon = "";
+            config.next_cartoon = "menu";   // Continue: the player has no map or cartoon scenes, so back to the menu
             config.dialog_key = "dialog_level";
             config.dialog_left_name = "king";
             config.dialog_right_name = "worker";
@@ -296,12 +303,15 @@ namespace Player
             LevelHud.PointHintAt(hud, bush);
             MapObject("stone", "stone", -1, -1.3f,
                 Stage("stone", s => { s.worker_type = E_PEOPLE_TYPE.E_HERO; s.income.income_res = Res(wood: 20); s.next_stage = 1; s.worker_animation = "attack_"; }));
+            // A second hero stage, reached through waypoint 5 where the goblin comes to stand.
+            MapObject("stump", "stump", -5, 1.9f,
+                Stage("stump", s => { s.worker_type = E_PEOPLE_TYPE.E_HERO; s.income.income_res = Res(wood: 10); s.next_stage = 1; s.worker_animation = "attack_"; }));
             BuildPlace("build_place", "build_place", 2, -1.3f, false, "default_stage");
             BuildPlace("build_place_water", "build_place_water", 5, -1.3f, true, "default_stage");
             var mill = BuildPlace("mill", "build_place", -1, 1.7f, false, "default_mill");
             var ruins = MapObject("ruins", "ruins", 2, 4.1f,
                 Stage("ruins", s => { s.start_danger = true; s.need.need_res = Res(food: 10); s.end_danger = false; s.next_stage = -1; }));
-            MapObject("chest", "chest", 5, 4.1f, Stage("chest", s => { s.income.income_res = Res(gold: 30); s.income.income_object.Add(new CObjectCount("craft_sun", 1)); }));
+            MapObject("chest", "chest", 5, 4.1f, Stage("chest", s => { s.income.income_res = Res(gold: 30); }));
 
             var captive = MapObject("captive", "captive", -4, 4.1f, Stage("captive", s => { s.need.need_res = Res(food: 10); s.specific_function = "workerGoToCastle"; s.next_stage = -1; s.last_stage_visible = true; }));
             UnityEngine.Object.Destroy(captive.GetComponent<BoxCollider2D>());
@@ -314,15 +324,15 @@ namespace Player
             oldman.gameObject.AddComponent<SpecificFunctions>();
             Obj("second_point", oldman.gameObject, 0, 3);
 
-            var dust = MapObject("dust", "fog", 5, 1.7f,
+            // The dust falls on the lever, which takes no clicks until the dust is cleared.
+            var dust = MapObject("dust", "fog", 7, 3,
                 Stage("dust_fall", s => { s.worker_type = E_PEOPLE_TYPE.E_EMPTY; s.not_press = true; s.stage_time = 1; s.specific_function = "startDustIntersects"; s.next_stage = 2; }),
                 Stage("dust", s => { s.need.need_res = Res(wood: 5); s.specific_function = "finishDustIntersects"; }));
-            dust.transform.position = new Vector3(5, 1.7f, -0.5f);
             dust.gameObject.AddComponent<SpecificFunctions>();
             MapObject("flower", "flower", 7, 0.3f, Stage("flower", s => { s.not_press = true; s.stage_time = 8; s.next_stage = 2; }), Stage("flower_ripe", s => { s.income.income_res = Res(repute: 5); }));
             Slider("timing", GameObject.Find("flower"));
 
-            var gate = MapObject("gate", "gate", 4, 2.7f, Stage("gate_closed", s => { s.not_press = true; s.next_stage = 2; }), Stage("gate_open", s => { s.worker_type = E_PEOPLE_TYPE.E_EMPTY; s.not_press = true; }));
+            var gate = MapObject("gate", "gate", 4, 2.7f, Stage("gate_closed", s => { s.not_press = true; s.next_stage = 2; s.animation.finish_anim.Add(new CAnimationNode { node = "main_image", state = "open" }); }), Stage("gate_open", s => { s.worker_type = E_PEOPLE_TYPE.E_EMPTY; s.not_press = true; }));
             var door = Obj("door", gate.gameObject);
             Obj("frame", door);
             Obj("flap", door).AddComponent<MeshRenderer>().material = new Material();
@@ -332,7 +342,7 @@ namespace Player
             MapObject("lever", "lever", 7, 3, Stage("lever", s => { s.need.need_res = Res(wood: 5); s.linked_object.objects.Add(gate); s.linked_object.go_to_stage = "gate_open"; }));
 
             var demon = MapObject("demon", "demon", -7, 3.5f, Stage("demon", s => { s.worker_type = E_PEOPLE_TYPE.E_EMPTY; s.next_stage = 2; }), Stage("fly1", s => { s.not_press = true; s.next_stage = 2; }));
-            var falling = MapObject("stone_fall", "stone_fall", -7, 2, Stage("hanging", s => { s.not_press = true; s.next_stage = 2; }), Stage("fallen", s => { s.income.income_res = Res(wood: 10); }));
+            var falling = MapObject("stone_fall", "stone_fall", -7, 2, Stage("hanging", s => { s.not_press = true; s.next_stage = 2; s.animation.finish_anim.Add(new CAnimationNode { node = "main_image", state = "fall" }); }), Stage("fallen", s => { s.income.income_res = Res(wood: 10); }));
             var fly = Obj("fly", demon.gameObject).AddComponent<FlyDemonController>();
             fly.stage1_left.Add(falling);
 
@@ -348,7 +358,7 @@ namespace Player
             Obj("slow_zone", swamp.gameObject, 0, 0, 0.5f).AddComponent<PolygonCollider2D>().size = new Vector2(1.5f, 1);   // behind the swamp, which takes the click
             swamp.gameObject.AddComponent<CSlowEffect>();
 
-            var npc = MapObject("npc", "npc", -4, -3.3f, Stage("npc", s => { s.need.need_res = Res(gold: 50); s.income.income_res = Res(repute: 10); }));
+            var npc = MapObject("npc", "npc", -4, -3.3f, Stage("npc", s => { s.need.need_res = Res(gold: 50); s.income.income_res = Res(repute: 10); s.income.income_object.Add(new CObjectCount("craft_sun", 1)); }));
             var npc_image = Obj("image", npc.gameObject);
             npc_image.AddComponent<Animator>();
             npc.gameObject.AddComponent<CNPCAnimation>();

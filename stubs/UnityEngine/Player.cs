@@ -96,6 +96,9 @@ namespace UnityEngine
         public static bool Click(Button b)
         {
             if (!b || !b.interactable || !b.gameObject.activeInHierarchy) return false;
+            // A button under a disabled canvas is not drawn, so it takes no clicks.
+            for (var t = b.transform; t != null; t = t.parent)
+                if (t.GetComponent<Canvas>() is Canvas c && !c.enabled) return false;
             Guarded(b, "onClick", () => b.onClick.Invoke());
             return true;
         }
