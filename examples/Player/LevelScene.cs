@@ -65,14 +65,13 @@ namespace Player
         }
 
         /// <summary>A walking unit: the "image" child holds its sprite and animator.</summary>
-        static T People<T>(string name, GameObject parent = null, float x = 0, float y = 0) where T : CPeople
+        static T People<T>(string name, GameObject parent = null, float x = 0, float y = 0, bool works = true) where T : CPeople
         {
             var go = Obj(name, parent, x, y);
             var image = Obj("image", go);
             Sprite(image, name);
             image.AddComponent<Animator>();
-            var timing = Slider("timing", go);
-            timing.gameObject.SetActive(true);
+            if (works) Slider("timing", go);   // the work slider; enemies do no work
             foreach (string effect in new[] { "fast_particle", "slow_particle", "scary_particle" })
             {
                 var p = Obj(effect, go);
@@ -86,7 +85,7 @@ namespace Player
 
         static GameObject Enemy(string name, E_WEATHER_STATES weather)
         {
-            var e = People<CEnemy>(name);
+            var e = People<CEnemy>(name, works: false);
             e.weather = weather;
             e.gameObject.AddComponent<AudioSource>();
             Box(e.gameObject, 1.2f, 1.2f);
@@ -363,14 +362,14 @@ namespace Player
             npc_image.AddComponent<Animator>();
             npc.gameObject.AddComponent<CNPCAnimation>();
             var mark = Obj("exclamation", npc.gameObject, 0, 1.2f);
-            mark.AddComponent<SpriteRenderer>();
+            Sprite(mark, "exclamation");
             mark.AddComponent<ParticleSystem>();
             mark.AddComponent<CExclamation>();
 
             for (int i = 0; i < 2; i++)
             {
                 var bird = Obj("bird" + (i + 1));
-                bird.AddComponent<SpriteRenderer>();
+                Sprite(bird, "bird");
                 bird.AddComponent<Animator>();
                 var b = bird.AddComponent<CBird>();
                 for (int j = 0; j < 5; j++) b.BirdAnimations.Add(new RuntimeAnimatorController());

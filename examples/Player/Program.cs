@@ -225,7 +225,8 @@ namespace Player
             Application.productName = "Game";
             UnityEngine.Player.DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-player");
             Directory.CreateDirectory(UnityEngine.Player.DataPath);
-            Host.Boot();
+            // The level number that a map scene would choose (1 when not given).
+            Host.Boot(args.Length > 1 ? int.Parse(args[1]) : 1);
             SceneManager.LoadScene(scene);
             UnityEngine.Player.Frame();
             var host = new Host(Console.Out);

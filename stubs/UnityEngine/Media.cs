@@ -58,6 +58,8 @@ namespace UnityEngine
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
         public void SetInteger(string name, int value) => ints[name] = value;
         public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
+        /// The integer parameters set, as "name=value", for the screen dump.
+        internal IEnumerable<string> Ints { get { foreach (var kv in ints) yield return kv.Key + "=" + kv.Value; } }
         public void SetTrigger(string name) => lastTrigger = name;
     }
 

@@ -141,7 +141,10 @@ namespace UnityEngine
                     case Text t when t.enabled && t.text != "": line.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"'); break;
                     case Image i when i.enabled && i.sprite && i.color.a > 0: line.Append(" [").Append(i.sprite.name).Append(']'); break;
                     case SpriteRenderer s when s.enabled && s.sprite && s.color.a > 0: line.Append(" [").Append(s.sprite.name).Append(']'); break;
-                    case Animator a when a.state != null: line.Append(" <").Append(a.state).Append('>'); break;
+                    case Animator a:
+                        if (a.state != null) line.Append(" <").Append(a.state).Append('>');
+                        foreach (var p in a.Ints) line.Append(" {").Append(p).Append('}');
+                        break;
                     case Button b: line.Append(b.interactable ? " (button)" : " (button, off)"); break;
                     case Toggle t: line.Append(t.isOn ? " [x]" : " [ ]"); break;
                     case Slider s: line.Append(" =").Append(s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)); break;

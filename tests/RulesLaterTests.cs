@@ -1,0 +1,120 @@
+// The rules under the level jobs L12-L21: unit states with enemies, award tiers, medal timing, result unlocks.
+using game;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace GameTests
+{
+    public class RulesLaterTests
+    {
+        static T Get<T>(string name) => Host.Find(name).GetComponent<T>();
+
+        /// <summary>A goblin that stands where the unit is (it scares every frame from there).</summary>
+        static GameObject GoblinOn(Component unit)
+        {
+            var goblin = (GameObject)Object.Instantiate(Resources.Load("goblin"));
+            goblin.GetComponent<CEnemy>().setCurrentPosition(unit.transform.position);
+            return goblin;
+        }
+
+        [Fact]
+        public void Scared_worker_is_refunded_keeps_its_load_and_is_free_at_home_hero_fights_on_his_way()
+        {
+            var s = Session.Level();
+            var w = Get<CWorker>("worker_a");
+            s.Run("click ruins", "wait 1");
+            Assert.False(w.isFreeState());
+            var goblin = GoblinOn(w);
+            s.Run("frames 2");
+            Assert.Equal(E_WORKER_STATE.E_MOVE_BACK_PANIC, w.getCurrentState());
+            Assert.Contains("food_text \"60\"", s.Show("food_text"));
+            Assert.Equal(0, Get<CUniversalObject>("ruins").getVMarkerState());
+            Object.Destroy(goblin);
+            s.Run("wait 3");
+            Assert.Equal(E_WORKER_STATE.E_WAIT, w.getCurrentState());
+            Assert.True(w.isFreeState());
+
+            s.Run("click bush", "wait 3.5");   // worked, walking home with 15 food
+            Assert.Equal(E_WORKER_STATE.E_MOVE_FROM, w.getCurrentState());
+            Assert.False(w.isFreeState());
+            goblin = GoblinOn(w);
+            s.Run("frames 2");
+            Object.Destroy(goblin);
+            s.Run("wait 4");
+            Assert.Contains("food_text \"75\"", s.Show("food_text"));
+
+            var hero = Get<CHero>("hero");
+            s.Run("click stone", "wait 1");
+            goblin = GoblinOn(hero);
+            s.Run("frames 2");
+            Assert.Contains("<death>", UnityEngine.Player.Show(goblin));
+            Assert.False(hero.isFreeState());   // fighting
+            s.Run("wait 6");
+            Assert.Contains("wood_text \"80\"", s.Show("wood_text"));
+            Assert.Equal(E_HERO_STATE.E_HERO_MOVE_FROM, hero.getCurrentState());
+            Assert.True(hero.isFreeState());
+            Assert.Equal("", s.errors.ToString());
+        }
+
+        [Fact]
+        public void Award_tiers_show_the_highest_new_one_once_only_in_collector_mode()
+        {
+            Session.Level();
+            var awards = CInGameAwards.Instance;
+            var profile = CProfileManager.Instance.current_profile;
+            awards.addProgress("craft_ready", 1);
+            awards.addProgress("sun_ready", 250);
+            awards.addProgress("extra_award1", 1);
+            awards.saveResults();
+            Assert.Equal(new[] { "craft_ready_bronze", "sun_ready_gold", "extra_award1" }, awards.award_medal_image);
+            Assert.Equal(1, profile.getProperty("sun_ready_bronze_is_show"));
+            awards.saveResults();   // the level's counts are added again: craft 2, nothing new
+            Assert.Empty(awards.award_medal_image);
+            awards.addProgress("craft_ready", 47);   // 2 + 48 = 50
+            awards.saveResults();
+            Assert.Equal(new[] { "craft_ready_silver" }, awards.award_medal_image);
+
+            CGameController.Instance.COLLECTOR_MODE = false;
+            awards.addProgress("craft_ready", 200);
+            awards.saveResults();
+            Assert.Empty(awards.award_medal_image);
+        }
+
+        [Fact]
+        public void Medal_is_3_for_the_gold_time_2_for_30_s_then_1()
+        {
+            var s = Session.Level();
+            var timing = CLevelTiming.Instance;
+            s.Run("wait 119.8");
+            Assert.Equal(3, timing.medal);
+            s.Run("wait 0.4");
+            Assert.Equal(2, timing.medal);
+            s.Run("wait 29.6");
+            Assert.Equal(2, timing.medal);
+            s.Run("wait 0.4");
+            Assert.Equal(1, timing.medal);
+            s.Run("wait 61");
+            Assert.Equal(1, timing.medal);
+            Assert.DoesNotContain("bronze_image", s.Show("level_timing"));
+        }
+
+        [Fact]
+        public void Results_keep_the_best_medal_and_unlock_an_unplayed_next_level()
+        {
+            var s = Session.Level();
+            var profile = CProfileManager.Instance.current_profile;
+            profile.setProperty("level1_medal", 1);
+            profile.setProperty("level2_medal", 2);
+            s.Run("key KeypadEnter", "wait 3.5");
+            Assert.Equal(3, profile.getProperty("level1_medal"));
+            Assert.Equal(2, profile.getProperty("level2_medal"));
+            profile.setProperty("level2_medal", 0);
+            s.Run("click restart_button", "click dialog_panel", "click dialog_panel", "click dialog_panel", "wait 121", "key KeypadEnter", "wait 3.5");
+            Assert.Contains("[level_flag_silver]", s.Show("medal"));
+            Assert.Equal(3, profile.getProperty("level1_medal"));
+            Assert.Equal(-1, profile.getProperty("level2_medal"));
+            Assert.Equal("", s.errors.ToString());
+        }
+    }
+}
