@@ -30,6 +30,18 @@ namespace GameTests
         }
 
         [Fact]
+        public void Dictionary_misses_give_the_key_back_and_each_parameter_fills_the_next_mark()
+        {
+            Session.Level();
+            var texts = TextReplaceController.instance;
+            Assert.Equal("%no_such_key%", texts.getTextByKey("no_such_key"));
+            Assert.Equal("no_such_key", texts.getTextWithParameter("no_such_key", 3));
+            Assert.Equal("Level 7", texts.getTextWithParameter("Level", 7));
+            Assert.Equal("Level 2", texts.getTextWithParameters("%Level%", new[] { "2", "5" }));
+            Assert.Equal("%no_such_key%", texts.getTextWithParameters("%no_such_key%", new[] { "2" }));
+        }
+
+        [Fact]
         public void Graf_keeps_one_edge_either_way_and_renumbers_edges_when_a_point_goes()
         {
             Session.Level();
