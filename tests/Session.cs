@@ -15,15 +15,13 @@ namespace GameTests
         public readonly StringWriter errors = new StringWriter();
         readonly Player.Host host;
 
-        /// <param name="before_start">Runs after the scene woke and before its first frame (its Start messages).</param>
-        public Session(string scene, string data_path = null, Action before_start = null)
+        public Session(string scene, string data_path = null, int level = 1)
         {
             UnityEngine.Player.Reset();
             UnityEngine.Player.Error = errors;
             UnityEngine.Player.DataPath = data_path ?? Directory.CreateTempSubdirectory("game-test").FullName;
-            Player.Host.Boot();
+            Player.Host.Boot(level);
             SceneManager.LoadScene(scene);
-            if (before_start != null) before_start();
             UnityEngine.Player.Frame();
             host = new Player.Host(output);
         }

@@ -58,7 +58,7 @@ namespace GameTests
         [Fact]
         public void L22_a_dialog_that_opens_on_the_right_plays_through_to_the_artefacts_panel()
         {
-            var s = new Session("level", before_start: () => CLevelConfig.Instance.dialog_left_first = false);
+            var s = new Session("level", level: 2);
             string dialog = s.Show("dialog_panel");
             Assert.Contains("bubble_right [dialog_bubble_right]", dialog);
             Assert.Contains("\"Welcome! The village needs food before winter.\"", dialog);

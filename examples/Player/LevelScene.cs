@@ -256,7 +256,8 @@ namespace Player
             config.dialog_key = "dialog_level";
             config.dialog_left_name = "king";
             config.dialog_right_name = "worker";
-            config.dialog_left_first = true;
+            // Level 2's dialog opens with the right speaker.
+            config.dialog_left_first = CGameController.Instance.current_level != 2;
             config.objectives.Add(new CObective { object_name = "chest", object_stage = -1, object_count = 1, dict_text = "objective_chest" });
             config.objectives.Add(new CObective { inventory_name = "crystals", inventory_count = 1, dict_text = "objective_crystals" });
             foreach (var type in new[] { E_CRAFT_OBJECT_TYPE.E_CRAFT_OBJECT_DRESS, E_CRAFT_OBJECT_TYPE.E_CRAFT_GOLD, E_CRAFT_OBJECT_TYPE.E_CRAFT_SUPER_SUN, E_CRAFT_OBJECT_TYPE.E_CRAFT_LAMP })

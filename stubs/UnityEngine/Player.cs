@@ -148,6 +148,7 @@ namespace UnityEngine
                     case Button b: line.Append(b.interactable ? " (button)" : " (button, off)"); break;
                     case Toggle t: line.Append(t.isOn ? " [x]" : " [ ]"); break;
                     case Slider s: line.Append(" =").Append(s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)); break;
+                    case AudioSource a when a.isPlaying && a.loop && a.clip: line.Append(" (plays ").Append(a.clip.name).Append(" at ").Append(a.volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(')'); break;
                     case InputField f: line.Append(" [input \"").Append(f.text).Append("\"]"); break;
                 }
             }
