@@ -105,7 +105,7 @@ namespace Player
             UnityEngine.Player.MouseDown(button);
             UnityEngine.Player.Frame();
             UnityEngine.Player.MouseUp(button);
-            UnityEngine.Player.Frames(2);
+            UnityEngine.Player.Frames(3);
         }
 
         /// <summary>Runs one command line; false after quit.</summary>
