@@ -138,7 +138,10 @@ namespace UnityEngine
             {
                 switch (c)
                 {
-                    case Text t when t.enabled && t.text != "": line.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"'); break;
+                    case Text t when t.enabled && t.text != "":
+                        line.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
+                        if (t.color != Color.white) line.Append(" #").Append(((int)(t.color.r * 255)).ToString("X2")).Append(((int)(t.color.g * 255)).ToString("X2")).Append(((int)(t.color.b * 255)).ToString("X2"));
+                        break;
                     case Image i when i.enabled && i.sprite && i.color.a > 0: line.Append(" [").Append(i.sprite.name).Append(']'); break;
                     case SpriteRenderer s when s.enabled && s.sprite && s.color.a > 0: line.Append(" [").Append(s.sprite.name).Append(']'); break;
                     case Animator a:
