@@ -115,7 +115,7 @@ namespace GameTests
             s.Run("wait 9", "click lever", "click stone_fall", "hover flower");
             Sees(s, "bubble", "title \"Blooming flower\"");
             Sees(s, "stone_fall", "main_image [stone_fall] <fall>");
-            Assert.Equal("", s.Show("oldman"));   // gone
+            Assert.Equal("oldman is not shown\n", s.Show("oldman"));   // gone
             s.Run("wait 9");
             Sees(s, "gate", "main_image [gate] <open>");
             Sees(s, "workers", "3 [worker_icon]");   // the captive joined
@@ -161,7 +161,7 @@ namespace GameTests
             Sees(s, "hero", "<happy>");   // dancing
             Sees(s, "artef_panel", "artef_name \"Magic compass\"");
             s.Run("wait 3");
-            Assert.Equal("", s.Show("level_result_panel"));   // not yet: 3 s, plus 2 for the artefact
+            Assert.Equal("level_result_panel is not shown\n", s.Show("level_result_panel"));   // not yet: 3 s, plus 2 for the artefact
             s.Run("wait 1.5");
             Sees(s, "level_result_panel", "title \"Level 3\"", "medal [level_flag_gold]");
             foreach (string saved in new[] { "level3_medal=3", "level4_medal=-1", "artef1=1" }) Assert.Contains(saved, Profile());
@@ -255,7 +255,7 @@ namespace GameTests
             Sees(s, "new_puzzle_panel", "\"You found a puzzle piece!\"");
             Assert.Contains("puzzle_part1=1", Profile());
             s.Run("wait 4.5", "scene level");
-            Assert.Equal("", s.Show("puzzle_piece"));   // found: hidden
+            Assert.Equal("puzzle_piece is not shown\n", s.Show("puzzle_piece"));   // found: hidden
             Assert.Equal("", s.errors.ToString());
         }
     }

@@ -68,9 +68,9 @@ namespace GameTests
             Assert.Contains("\"We will gather berries and build a mill, my king.\"", s.Show("bubble_left"));
             s.Run("click dialog_panel");
             Assert.Contains("\"Mind the ruins: spirits haunt them.\"", s.Show("bubble_right"));
-            Assert.Equal("", s.Show("use_artefacts_panel"));
+            Assert.Equal("use_artefacts_panel is not shown\n", s.Show("use_artefacts_panel"));
             s.Run("click dialog_panel");
-            Assert.Equal("", s.Show("dialog_panel"));
+            Assert.Equal("dialog_panel is not shown\n", s.Show("dialog_panel"));
             Assert.Contains("use_artefacts_title", s.Show("use_artefacts_panel"));
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal("", s.errors.ToString());

@@ -136,7 +136,8 @@ namespace Player
                         UnityEngine.Player.Frame();
                         return true;
                     case "show":
-                        output.Write(UnityEngine.Player.Show(arg == null ? null : Need(arg)));
+                        string screen = UnityEngine.Player.Show(arg == null ? null : Need(arg));
+                        output.Write(screen == "" ? arg + " is not shown\n" : screen);
                         return true;
                 }
                 GameObject go = Need(arg);
