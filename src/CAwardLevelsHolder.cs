@@ -25,6 +25,8 @@ namespace game
 		void OnEnable()
 		{
 			Instance = this;
+			// Made once before the first scene, and kept across scenes.
+			DontDestroyOnLoad(gameObject);
 		}
 
 		/// <summary>

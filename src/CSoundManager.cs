@@ -39,19 +39,6 @@ namespace game
 			click_clip = Resources.Load<AudioClip>("Button_Click");
 		}
 
-		void Start()
-		{
-			if (Instance != this)
-				return;
-
-			// Starts at the volumes of the profile already loaded, if any.
-			if (CProfileManager.Instance)
-			{
-				setMusicVolume(CProfileManager.Instance.current_profile.music_volume);
-				setSoundVolume(CProfileManager.Instance.current_profile.sound_volume);
-			}
-		}
-
 		/// <summary>
 		/// Sent after a scene load, once the scene's objects woke: a level's CLevelConfig is then
 		/// Instance, and the one of a level left is destroyed, so a scene with none plays nothing

@@ -13,6 +13,8 @@ namespace game
 		void OnEnable()
 		{
 			Instance = this;
+			// Made once before the first scene, and kept across scenes.
+			DontDestroyOnLoad(gameObject);
 		}
 
 		/// <summary>

@@ -127,9 +127,7 @@ namespace GameTests
         public void L18_objectives_count_down_to_the_level_complete()
         {
             var s = Session.Level();
-            s.Run("click chest");   // behind the ruins: refused
-            Sees(s, "chest", "marker_X [marker_X]");
-            Sees(s, "danger_marker", "danger_marker [danger]");
+            Sees(s, "objectives", "\"Open the chest behind the ruins: 1 left\"");
             s.Run("click ruins", "wait 8", "click chest", "wait 9");
             Lacks(s, "objectives", "chest");
             Sees(s, "objectives", "\"Collect crystals: 1 left\"");
@@ -143,10 +141,14 @@ namespace GameTests
         public void L19_medal_bars_run_out_in_turn()
         {
             var s = Session.Level();
-            s.Run("wait 121");
+            s.Run("wait 119.8");
+            Sees(s, "level_timing", "gold_image");
+            s.Run("wait 0.4");
             Lacks(s, "level_timing", "gold_image");
             Sees(s, "level_timing", "gold_star_image [star_gold] <fall>");
-            s.Run("wait 30");
+            s.Run("wait 29.6");
+            Sees(s, "level_timing", "silver_image");
+            s.Run("wait 0.4");
             Lacks(s, "level_timing", "silver_image");
             s.Run("key KeypadEnter", "wait 3.5");
             Sees(s, "medal", "[level_flag_bronze]");

@@ -82,24 +82,6 @@ namespace GameTests
         }
 
         [Fact]
-        public void Medal_is_3_for_the_gold_time_2_for_30_s_then_1()
-        {
-            var s = Session.Level();
-            var timing = CLevelTiming.Instance;
-            s.Run("wait 119.8");
-            Assert.Equal(3, timing.medal);
-            s.Run("wait 0.4");
-            Assert.Equal(2, timing.medal);
-            s.Run("wait 29.6");
-            Assert.Equal(2, timing.medal);
-            s.Run("wait 0.4");
-            Assert.Equal(1, timing.medal);
-            s.Run("wait 61");
-            Assert.Equal(1, timing.medal);
-            Assert.DoesNotContain("bronze_image", s.Show("level_timing"));
-        }
-
-        [Fact]
         public void Results_keep_the_best_medal_and_unlock_an_unplayed_next_level()
         {
             var s = Session.Level();

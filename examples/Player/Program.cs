@@ -46,15 +46,12 @@ namespace Player
                 Layout.Obj("SoundManager").AddComponent<CSoundManager>();
                 Layout.Obj("SceneManager").AddComponent<CSceneManager>();
                 Layout.Obj("TextReplaceController").AddComponent<TextReplaceController>();
-                var artefacts = Layout.Obj("UpArtefactsPanel").AddComponent<CUpArtefactsPanel>();
+                Layout.Obj("UpArtefactsPanel").AddComponent<CUpArtefactsPanel>();
                 var levels = Layout.Obj("LevelsConfig").AddComponent<CLevelsConfig>();
                 LevelScene.SetGoldTimes(levels);
                 var awards = Layout.Obj("AwardLevelsHolder").AddComponent<CAwardLevelsHolder>();
                 LevelScene.SetAwardLevels(awards);
-                var screen = Layout.Obj("ScreenResolutionController").AddComponent<CScreenResolutionController>();
-                // Unlike the objects above, these do not keep themselves across scenes: the boot scene keeps them.
-                foreach (Component kept in new Component[] { artefacts, levels, awards, screen })
-                    UnityEngine.Object.DontDestroyOnLoad(kept.gameObject);
+                Layout.Obj("ScreenResolutionController").AddComponent<CScreenResolutionController>();
             });
         }
 

@@ -57,19 +57,17 @@ namespace UnityEngine
         static float scale = 1;
 
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)scaledTotal;
         public static float timeScale { get => scale; set => scale = Math.Max(0, value); }
 
         internal static void Advance(float frame)
         {
-            unscaledDeltaTime = frame;
             unscaledTotal += frame;
             deltaTime = frame * scale;
             scaledTotal += deltaTime;
         }
 
-        internal static void Reset() { scaledTotal = unscaledTotal = 0; scale = 1; deltaTime = unscaledDeltaTime = 0; }
+        internal static void Reset() { scaledTotal = unscaledTotal = 0; scale = 1; deltaTime = 0; }
     }
 
     public static class Screen
@@ -196,14 +194,11 @@ namespace UnityEngine
     {
         /// The texture last given to SetCursor (null: the system cursor).
         public static Texture2D texture { get; private set; }
-        public static bool visible { get; set; } = true;
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => Cursor.texture = texture;
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
     }
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
         public void SetTextureOffset(string name, Vector2 value) => offsets[name] = value;
-        public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
     }
 
     public class Renderer : Behaviour
@@ -57,7 +56,6 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
         public void SetInteger(string name, int value) => ints[name] = value;
-        public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
         /// The integer parameters set, as "name=value", for the screen dump.
         internal IEnumerable<string> Ints { get { foreach (var kv in ints) yield return kv.Key + "=" + kv.Value; } }
         public void SetTrigger(string name) => lastTrigger = name;

@@ -147,6 +147,7 @@ namespace UnityEngine
                     case Animator a:
                         if (a.state != null) line.Append(" <").Append(a.state).Append('>');
                         foreach (var p in a.Ints) line.Append(" {").Append(p).Append('}');
+                        if (a.lastTrigger != null) line.Append(" !").Append(a.lastTrigger);
                         break;
                     case Button b: line.Append(b.interactable ? " (button)" : " (button, off)"); break;
                     case Toggle t: line.Append(t.isOn ? " [x]" : " [ ]"); break;

@@ -76,13 +76,10 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static void SetString(string key, string value) => Values[key] = value ?? "";
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static void SetFloat(string key, float value) => Values[key] = value;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save()
         {
@@ -125,23 +122,15 @@ namespace UnityEngine
         /// The name of the scene last loaded with SceneManager.LoadScene.
         public static string loadedLevelName { get; internal set; } = "";
 
-        public static void Quit() { }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         /// At the end of the current frame (at once outside a frame): destroys the scene's objects except the
         /// DontDestroyOnLoad ones, runs the builder registered with Player.RegisterScene, sends OnLevelWasLoaded(0).
         public static void LoadScene(string sceneName) => Player.LoadScene(sceneName);
-
-        public static Scene GetActiveScene() => new Scene { name = Application.loadedLevelName };
     }
 }
