@@ -47,7 +47,7 @@ namespace game
         /// </summary>
         private bool readWay(int from, int to, bool first)
         {
-            if (from < 0 || to < 0 || from >= points.Count || to >= points.Count)
+            if (from >= points.Count || to >= points.Count)
                 return false;
             int type = 0; //точка на которой находимся сейчас
             int tempType; //точка в соседях

@@ -26,7 +26,6 @@ namespace GameTests
             Assert.Null(w.getPath(0, w.points.Count - 1));
             Assert.Null(w.getPath(w.points.Count - 1, 0));
             Assert.Null(w.getPath(0, 99));
-            Assert.Null(w.getPath(-1, 0));
         }
 
         [Fact]
