@@ -43,7 +43,8 @@ namespace game
 		/// Sent after a scene load, once the scene's objects woke: a level's CLevelConfig is then
 		/// Instance, and the one of a level left is destroyed, so a scene with none plays nothing
 		/// new. The level's music is the clip named as its LEVEL_MUSIC_TYPE in lower case
-		/// ("forest_level"), looping at the profile's music volume.
+		/// ("forest_level"), looping at the profile's music volume, which the source already has
+		/// (CProfileManager sets it on each load and the settings on each change).
 		/// </summary>
 		void OnLevelWasLoaded(int level)
 		{
@@ -51,8 +52,6 @@ namespace game
 				return;
 
 			music_source.clip = Resources.Load<AudioClip>(CLevelConfig.Instance.music.ToString().ToLowerInvariant());
-			if (CProfileManager.Instance)
-				setMusicVolume(CProfileManager.Instance.current_profile.music_volume);
 			music_source.Play();
 		}
 
