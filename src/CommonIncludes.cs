@@ -50,8 +50,8 @@ namespace game
 		}
 
 		/// <summary>
-		/// Sets Renderer.enabled on every renderer under node, inactive ones included; node's own
-		/// renderer is left as it is. A null node does nothing.
+		/// Sets Renderer.enabled on node's own renderer and every renderer under it, inactive ones
+		/// included. A null node does nothing.
 		/// </summary>
 		public static void setAllChildVisible(GameObject node, bool b)
 		{
@@ -59,10 +59,7 @@ namespace game
 				return;
 
 			foreach (Renderer rend in node.GetComponentsInChildren<Renderer>(true))
-			{
-				if (rend.gameObject != node)
-					rend.enabled = b;
-			}
+				rend.enabled = b;
 		}
 
 		/// <summary>

@@ -57,9 +57,9 @@ namespace GameTests
             Sees(s, "spirit", "no object");
             s.Run("wait 1", "click stump", "wait 3");
             Sees(s, "goblin", "<death>");
-            s.Run("drag sun_weather tower", "wait 14");
+            s.Run("drag sun_weather tower", "wait 10");
             Sees(s, "spirit", "<magic>");   // the base sent another
-            s.Run("wait 7");
+            s.Run("wait 11");
             Sees(s, "spirit", "no object");
             Sees(s, "golem", "no object");
             s.Run("key KeypadEnter", "wait 3.5");
@@ -86,9 +86,11 @@ namespace GameTests
         public void L15_extra_workers_cost_their_tier_and_stop_at_the_cap()
         {
             var s = Session.Level();
+            s.Run("hover upgrade_button");
+            Sees(s, "bubble", "title \"Hire a worker\"", "count2 \"20\"");   // 50 food, 20 gold
             s.Run("click upgrade_button");
             Sees(s, "Units", "castle [castle_level2]", "3 [worker_icon] <icon_default>");
-            Sees(s, "bubble", "count2 \"50\"", "count3 \"40\"");   // the next price: 50 food, 50 wood, 40 gold
+            Sees(s, "bubble", "count1 \"50\" #A92222", "count3 \"40\"");   // the next price: 50 food (short), 50 wood, 40 gold
             Assert.Contains("is not interactable", s.Run("click upgrade_button"));
             s.Run("key Alpha1", "key Alpha2", "key Alpha3", "click upgrade_button", "click bush", "wait 0.5");
             Sees(s, "Units", "castle [castle_level3]", "3 [worker_icon] <icon_default>", "4 [worker_icon] <icon_dark>");
@@ -104,9 +106,7 @@ namespace GameTests
             s.Run("click mill/Canvas/upgrade_button");
             Sees(s, "mill", "mill_image <stage1>");
             Sees(s, "wood_text", "\"0\"");
-            s.Run("click mill/Canvas/break_button");
-            Sees(s, "wood_text", "\"40\"");   // the mill's 40 wood back
-            Lacks(s, "mill", "Canvas");
+            s.Run("click mill/Canvas/break_button");   // its 40 wood back pays for the dust
             s.Run("click captive", "click oldman", "click demon", "wait 1.5", "click lever");
             Sees(s, "oldman", "<run_top>");
             Lacks(s, "lever", "marker_V [marker_V]");   // the dust took the click
@@ -120,6 +120,13 @@ namespace GameTests
             Sees(s, "gate", "main_image [gate] <open>");
             Sees(s, "workers", "3 [worker_icon]");   // the captive joined
             Sees(s, "wood_text", "\"40\"");   // 5 + 5 paid, 10 from the stone
+            s.Run("click build_place", "click build_lumbercamp", "click build_lumbercamp", "wait 8", "hover build_place/Canvas/break_button");
+            Sees(s, "bubble", "title \"Demolish building\"");
+            Sees(s, "food_text", "\"10\"");
+            s.Run("click build_place/Canvas/break_button");
+            Sees(s, "food_text", "\"50\"");   // the lumber camp's 40 food back
+            Sees(s, "build_place", "main_image [build_place]");   // the site again
+            Lacks(s, "build_place", "Canvas");
             Assert.Equal("", s.errors.ToString());
         }
 
@@ -180,6 +187,8 @@ namespace GameTests
             var s = Ann();
             s.Run("click bush", "wait 9", "key KeypadEnter", "wait 3.5");
             Sees(s, "awards", "award1 [food_ready_bronze]");
+            s.Run("hover award1");
+            Sees(s, "Tip", "Name \"Farmer\"", "Text \"Collect food.\"");
             Assert.Contains("food_ready=16", Profile());   // 15 food and one bush
             s.Run("click restart_button", "click dialog_panel", "click dialog_panel", "click dialog_panel", "key Alpha1", "key KeypadEnter", "wait 3.5");
             Sees(s, "awards", "award1 [food_ready_silver]");

@@ -102,23 +102,30 @@ namespace GameTests
         }
 
         [Fact]
-        public void L8_three_work_steps_grow_the_pile_then_the_mill_needs_rain()
+        public void L8_each_work_step_pays_and_grows_the_pile_then_the_mill_needs_rain()
         {
             var s = Session.Level();
-            s.Run("click mill", "wait 6");
-            Assert.Contains("res1\n      pile [mill_pile]", s.Show("mill").Replace("\r", ""));
-            s.Run("click mill", "click mill", "wait 8");
-            string mill = s.Show("mill").Replace("\r", "");
-            Assert.Contains("res3\n      pile [mill_pile]", mill);
-            Assert.DoesNotContain("res1\n", mill);
-            Assert.Contains("arrow <show>", mill);
+            string pile = "";
+            for (int step = 1; step <= 3; step++)
+            {
+                s.Run("click mill", "wait 6");
+                pile = s.Show("mill/mill_image").Replace("\r", "");
+                Assert.Contains("res" + step + " [mill_res" + step + "]\n    pile [mill_pile]", pile);
+                Assert.DoesNotContain("res" + (step - 1) + " [", pile);
+                if (step == 1)
+                {
+                    s.Run("wait 3");
+                    Assert.Contains("food_text \"80\"", s.Show("food_text"));   // the mill's 20 food
+                }
+            }
+            Assert.Contains("arrow <show>", s.Show("mill"));
             s.Run("click mill", "hover bush", "hover mill");
             Assert.DoesNotContain("[marker_V]", s.Show("mill"));
             Assert.Contains("weather [rain]", s.Show("bubble"));
         }
 
         [Fact]
-        public void L9_rain_dropped_on_the_mill_pays_and_regrows_wind_drifts_back()
+        public void L9_rain_dropped_on_the_mill_pays_and_regrows_sooner_with_artefact_1_wind_drifts_back()
         {
             var s = Session.Level();
             s.Run("click mill", "click mill", "click mill", "wait 10");
@@ -128,12 +135,13 @@ namespace GameTests
             Assert.NotEqual(home, wind.position);
             s.Run("wait 3");
             Assert.Equal(home, wind.position);
+            CProfileManager.Instance.current_profile.setProperty("artef1", 1);
             s.Run("drag rain_weather mill");
             Assert.Contains("timing", s.Show("rain_weather"));
             s.Run("wait 3.2");
-            Assert.Contains("food_text \"80\"", s.Show("food_text"));
+            Assert.Contains("food_text \"140\"", s.Show("food_text"));   // 3 steps and the rain, 20 each
             Assert.True(Host.Find("rain_weather").transform.localScale.x < 1);
-            s.Run("wait 3");
+            s.Run("wait 0.75");   // 2 s of work, 0.3 s of shrinking, then 1.5 s of regrow instead of 2
             Assert.True(Host.Find("rain_weather").transform.localScale.x > 0.99f);
             Assert.Equal("default_mill", Get<CUniversalObject>("mill").config.getCurrentStage().stage_name);
         }

@@ -63,6 +63,9 @@ public class MenuTests
         Run("click Players", "toggle Relax on");
         Assert.Equal(1, CProfileManager.Instance.current_profile.getProperty("difficulty"));
         Assert.True(File.Exists(ProfileFile("Bob", 1)));
+        Run("click Players", "toggle Normal on");
+        Assert.Equal(0, CProfileManager.Instance.current_profile.getProperty("difficulty"));
+        Assert.False(Host.Find("Relax").GetComponent<Toggle>().isOn);
         Assert.Equal("", s.errors.ToString());
     }
 

@@ -2,6 +2,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Player
@@ -49,6 +50,18 @@ namespace Player
             if (onClick != null) b.onClick.AddListener(onClick);
             if (label != null) Text("Text", go, label);
             return b;
+        }
+
+        /// <summary>What the scene's EventTrigger on a UI control holds: what runs when the pointer enters and leaves it.</summary>
+        public static void Hover(Component control, UnityAction enter, UnityAction exit)
+        {
+            var trigger = control.gameObject.AddComponent<EventTrigger>();
+            foreach (var (id, call) in new[] { (EventTriggerType.PointerEnter, enter), (EventTriggerType.PointerExit, exit) })
+            {
+                var entry = new EventTrigger.Entry { eventID = id };
+                entry.callback.AddListener(_ => call());
+                trigger.triggers.Add(entry);
+            }
         }
 
         public static Toggle Toggle(string name, GameObject parent, UnityAction<bool> onChange = null)

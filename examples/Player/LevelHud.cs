@@ -330,7 +330,7 @@ namespace Player
         static void ResultPanel(GameObject hud, CLevelController lc)
         {
             var panel = Panel("level_result_panel", hud, 0, 0, 1000, 760);
-            panel.AddComponent<CLevelResult>();
+            var result = panel.AddComponent<CLevelResult>();
             Text("title", panel, "", 0, 330);
             Text("time_text", panel, "", -200, 240);
             Text("resource_text", panel, "", -200, 190);
@@ -339,7 +339,11 @@ namespace Player
             Text("congrats_text", panel, "", 0, 60);
             var awards = Ui("awards", panel, 0, -100, 700, 120);
             for (int i = 1; i <= 5; i++)
-                Image("award" + i, awards, null, -270 + 135 * (i - 1), 0, 110, 110).enabled = false;
+            {
+                var award = Image("award" + i, awards, null, -270 + 135 * (i - 1), 0, 110, 110);
+                award.enabled = false;
+                Hover(award, () => result.showAwardTip(award.gameObject), result.hideTip);
+            }
             var tip = Panel("Tip", panel, 0, -30, 420, 200);
             tip.AddComponent<Tip>();
             Text("Name", tip, "", 0, 70);

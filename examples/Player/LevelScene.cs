@@ -103,6 +103,7 @@ namespace Player
             box.size = new Vector3(0.8f, 0.8f, 1);
             Sprite(Obj("image", go), name);
             var zone = Obj("zone", go);
+            zone.layer = 2;   // Ignore Raycast: the drop zone doesn't hide from the mouse what lies under it
             Box(zone, 0.6f, 0.6f);
             zone.AddComponent<Animator>();
             Slider("timing", go);
@@ -210,7 +211,10 @@ namespace Player
             obj.config.setStageByName(start_stage);
             if (start_stage == "default_mill")
             {
-                // A mill placed ready: the first upgrade price that buildingReady gives a new one.
+                // A mill placed ready: the income and first upgrade price that buildingReady gives a new
+                // one, and the site's picture hidden as the build stage's finish hides it.
+                obj.config.getStageByName("default_mill").income.income_res = Res(food: 20);
+                CommonIncludes.getChildGameObject(obj.gameObject, "main_image").GetComponent<SpriteRenderer>().enabled = false;
                 obj.config.upgrade_price.need.need_res = Res(wood: 60, gold: 20);
                 obj.config.upgrade_price.income = Res(food: 35);
             }
@@ -232,8 +236,8 @@ namespace Player
             var canvas = Canvas("Canvas", obj.gameObject);
             canvas.enabled = start_stage != "default_stage";
             var functions = obj.gameObject.AddComponent<SpecificFunctions>();
-            Button("upgrade_button", canvas.gameObject, functions.upgradeBuilding, "%Upgrade_building%");
-            Button("break_button", canvas.gameObject, functions.breakBuilding, "%Delete_building%");
+            Hover(Button("upgrade_button", canvas.gameObject, functions.upgradeBuilding, "%Upgrade_building%"), functions.mouseEnterUpgradeButton, functions.mouseExitButton);
+            Hover(Button("break_button", canvas.gameObject, functions.breakBuilding, "%Delete_building%"), functions.mouseEnterBreakButton, functions.mouseExitButton);
             Slider("timing", obj.gameObject);
             return obj;
         }
@@ -291,6 +295,7 @@ namespace Player
             var units = castle_root.AddComponent<CUnitController>();
             var upgrade = Canvas("Canvas", castle_root);
             var buy = Button("upgrade_button", upgrade.gameObject, units.addWorker, "+");
+            Hover(buy, units.mouseEnterUpgradeButton, units.mouseExitButton);
             units.workers = new List<CWorker> { People<CWorker>("worker_a", castle_root), People<CWorker>("worker_b", castle_root) };
             var hero = People<CHero>("hero", castle_root, 0.3f, -1);
             hero.hero_type = E_PEOPLE_TYPE.E_HERO;

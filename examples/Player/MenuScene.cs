@@ -57,9 +57,11 @@ namespace Player
             Button("create_button", panel, () => list.activateCreatePanel(true), "%New_player%", 800, 320);
             Button("Delete", panel, () => list.activateDeletePanel(true), "%Delete%", 950, 320);
 
-            // No toggle group here: each mode toggle reloads the player only when it is turned on.
-            var normal = Toggle("Normal", panel, on => { if (on) list.reSetDifficulty(0); });
-            var relax = Toggle("Relax", panel, on => { if (on) list.reSetDifficulty(1); });
+            // One toggle group: the toggle turned on turns the other off first, and only the one
+            // turned on reloads the player.
+            Toggle normal = null, relax = null;
+            normal = Toggle("Normal", panel, on => { if (on) { relax.isOn = false; list.reSetDifficulty(0); } });
+            relax = Toggle("Relax", panel, on => { if (on) { normal.isOn = false; list.reSetDifficulty(1); } });
             Text("Label", normal.gameObject, "%Normal%", 60, 0);
             Text("Label", relax.gameObject, "%Relax%", 60, 0);
             normal.transform.localPosition = new Vector3(650, 260, 0);

@@ -89,11 +89,19 @@ namespace Player
             return go.transform.position;
         }
 
+        /// <summary>
+        /// The pointer leaves the UI control it was on, moves onto go (a control on a screen canvas
+        /// by its screen point, any other object by its world point) and then enters go if it is a control.
+        /// </summary>
         static void MouseTo(GameObject go)
         {
-            if (go.transform is RectTransform) UnityEngine.Player.MoveMouse(go.transform.position);
+            UnityEngine.Player.Point(null);
+            bool on_screen = true;
+            for (Transform t = go.transform; t != null; t = t.parent) on_screen &= t is RectTransform;
+            if (on_screen) UnityEngine.Player.MoveMouse(go.transform.position);
             else UnityEngine.Player.MoveMouseToWorld(PointOf(go));
             UnityEngine.Player.Frame();
+            if (go.transform is RectTransform) UnityEngine.Player.Point(go);
         }
 
         static void ClickWorld(GameObject go, int button)
@@ -161,12 +169,15 @@ namespace Player
                         MouseTo(go);
                         UnityEngine.Player.MouseDown(0);
                         UnityEngine.Player.Frame();
+                        // A hand's short steps: a fifth of a unit or less a frame.
                         Vector3 from = PointOf(go), to = PointOf(target);
-                        for (int i = 1; i <= 10; i++)
+                        int steps = Math.Max(1, (int)Math.Ceiling(Vector3.Distance(from, to) / 0.2f));
+                        for (int i = 1; i <= steps; i++)
                         {
-                            UnityEngine.Player.MoveMouseToWorld(from + (to - from) * (i / 10f));
+                            UnityEngine.Player.MoveMouseToWorld(from + (to - from) * ((float)i / steps));
                             UnityEngine.Player.Frame();
                         }
+                        UnityEngine.Player.Frame();   // the hand rests on the target before it lets go
                         UnityEngine.Player.MouseUp(0);
                         UnityEngine.Player.Frame();
                         break;

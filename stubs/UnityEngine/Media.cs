@@ -79,7 +79,7 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; paused = false; }
+        public void Play() { isPlaying = true; paused = false; if (!loop && clip) Player.sounds.Add(clip.name + " at " + volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)); }
         public void Stop() { isPlaying = false; paused = false; }
         public void Pause() { if (isPlaying) { isPlaying = false; paused = true; } }
         public void UnPause() { if (paused) { isPlaying = true; paused = false; } }

@@ -66,6 +66,8 @@ namespace UnityEngine
 
         public Transform transform { get; }
         public GameObject gameObject => this;
+        /// 2 is the "Ignore Raycast" layer: the mouse passes through its colliders.
+        public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }

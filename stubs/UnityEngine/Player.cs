@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -39,7 +40,9 @@ namespace UnityEngine
         static int buildDepth, deferDepth; // deferDepth > 0: Destroy and LoadScene wait until the outermost call returns
         static long nextId;
         static double fixedTime;
-        static GameObject hovered, pressed;
+        static readonly GameObject[] hovered = new GameObject[2], pressed = new GameObject[2];
+        static GameObject pointed;
+        internal static readonly List<string> sounds = new List<string>(); // the clips started, not looping, since the last Show()
 
         // ---------------- host API ----------------
 
@@ -63,7 +66,7 @@ namespace UnityEngine
             foreach (var g in objects) { foreach (var c in g.components) c.destroyed = true; g.destroyed = true; }
             objects.Clear(); behaviours.Clear(); cameras.Clear(); coroutines.Clear(); invokes.Clear();
             pendingDestroy.Clear(); pendingWake.Clear(); pendingScene = null;
-            hovered = pressed = null;
+            Array.Clear(hovered); Array.Clear(pressed); pointed = null; sounds.Clear();
             inFrame = inEndOfFrame = false; buildDepth = deferDepth = 0; frameCount = 0; fixedTime = 0;
             Input.Reset();
             Time.Reset();
@@ -92,15 +95,33 @@ namespace UnityEngine
         public static void MouseUp(int button) => Input.Queue(Input.pendingUp, button);
         public static void KeyUp(KeyCode key) => Input.pendingKeys.Add(key);
 
-        /// Invokes onClick if the button is interactable and active in the hierarchy.
+        /// Invokes onClick if the button is interactable and drawn.
         public static bool Click(Button b)
         {
-            if (!b || !b.interactable || !b.gameObject.activeInHierarchy) return false;
-            // A button under a disabled canvas is not drawn, so it takes no clicks.
-            for (var t = b.transform; t != null; t = t.parent)
-                if (t.GetComponent<Canvas>() is Canvas c && !c.enabled) return false;
+            if (!b || !b.interactable || !Drawn(b.gameObject)) return false;
             Guarded(b, "onClick", () => b.onClick.Invoke());
             return true;
+        }
+
+        /// Active in the hierarchy and under no disabled canvas: a control that the pointer can reach.
+        static bool Drawn(GameObject g)
+        {
+            if (!g || !g.activeInHierarchy) return false;
+            for (var t = g.transform; t != null; t = t.parent)
+                if (t.GetComponent<Canvas>() is Canvas c && !c.enabled) return false;
+            return true;
+        }
+
+        /// The pointer moves onto a drawn UI control (null: off every control): the control left
+        /// gets its PointerExit, the new one its PointerEnter.
+        public static void Point(GameObject control)
+        {
+            if (!Drawn(control)) control = null;
+            if (ReferenceEquals(control, pointed)) return;
+            var left = pointed;
+            pointed = control;
+            if (left && left.GetComponent<EventTrigger>() is EventTrigger exit) Guarded(exit, "OnPointerExit", () => exit.Send(EventTriggerType.PointerExit));
+            if (control && control.GetComponent<EventTrigger>() is EventTrigger enter) Guarded(enter, "OnPointerEnter", () => enter.Send(EventTriggerType.PointerEnter));
         }
 
         /// Types each character through onValidateInput ('\0' drops it); the rest is appended to the text.
@@ -124,6 +145,11 @@ namespace UnityEngine
             var sb = new StringBuilder();
             var roots = root != null ? new[] { root } : objects.Where(g => g && g.transform.parent == null).ToArray();
             foreach (var g in roots) ShowNode(g, 0, sb);
+            if (root != null) return sb.ToString();
+            // What the screen gives besides its objects: the cursor, and the sounds started since the last look.
+            sb.Append("cursor ").AppendLine(Cursor.texture ? Cursor.texture.name : "(system)");
+            foreach (var sound in sounds) sb.Append("sound ").AppendLine(sound);
+            sounds.Clear();
             return sb.ToString();
         }
 
@@ -238,43 +264,48 @@ namespace UnityEngine
                 if (b.started && b && b.isActiveAndEnabled) Send(b, message);
         }
 
+        /// Two tracks, as the engine has: the nearest object under the mouse with a 3D collider, and the
+        /// nearest with a 2D collider; each gets its own Enter/Over/Exit/Down/Drag/Up.
         static void MousePass()
         {
             var cam = Camera.main;
-            var hit = cam ? Pick(cam.ScreenToWorldPoint(Input.mousePosition)) : null;
-            if (!ReferenceEquals(hit, hovered))
+            for (int track = 0; track < 2; track++)
             {
-                if (hovered) SendAll(hovered, "OnMouseExit");
-                hovered = hit;
-                if (hit) SendAll(hit, "OnMouseEnter");
-            }
-            if (hovered) SendAll(hovered, "OnMouseOver");
-            if (Input.GetMouseButtonDown(0))
-            {
-                pressed = hovered;
-                if (pressed) SendAll(pressed, "OnMouseDown");
-            }
-            else if (Input.held[0] && pressed) SendAll(pressed, "OnMouseDrag");
-            if (Input.GetMouseButtonUp(0) && pressed)
-            {
-                var p = pressed;
-                pressed = null;
-                SendAll(p, "OnMouseUp");
+                var hit = cam ? Pick(cam.ScreenToWorldPoint(Input.mousePosition), track == 1) : null;
+                if (!ReferenceEquals(hit, hovered[track]))
+                {
+                    if (hovered[track]) SendAll(hovered[track], "OnMouseExit");
+                    hovered[track] = hit;
+                    if (hit) SendAll(hit, "OnMouseEnter");
+                }
+                if (hovered[track]) SendAll(hovered[track], "OnMouseOver");
+                if (Input.GetMouseButtonDown(0))
+                {
+                    pressed[track] = hovered[track];
+                    if (pressed[track]) SendAll(pressed[track], "OnMouseDown");
+                }
+                else if (Input.held[0] && pressed[track]) SendAll(pressed[track], "OnMouseDrag");
+                if (Input.GetMouseButtonUp(0) && pressed[track])
+                {
+                    var p = pressed[track];
+                    pressed[track] = null;
+                    SendAll(p, "OnMouseUp");
+                }
             }
         }
 
-        /// The object whose enabled collider holds the point (x, y): nearest the camera first, then the newest.
-        static GameObject Pick(Vector3 p)
+        /// The object whose enabled collider of that track holds the point (x, y): nearest the camera first, then the newest.
+        static GameObject Pick(Vector3 p, bool twoD)
         {
             GameObject best = null;
             foreach (var g in objects)
             {
-                if (!g || !g.activeInHierarchy) continue;
+                if (!g || !g.activeInHierarchy || g.layer == 2) continue;
                 foreach (var c in g.components)
                 {
                     Bounds b;
-                    if (c is Collider2D c2 && c2.enabled) b = c2.bounds;
-                    else if (c is Collider c3 && c3.enabled) b = c3.bounds;
+                    if (twoD && c is Collider2D c2 && c2.enabled) b = c2.bounds;
+                    else if (!twoD && c is Collider c3 && c3.enabled) b = c3.bounds;
                     else continue;
                     if (p.x < b.min.x || p.x > b.max.x || p.y < b.min.y || p.y > b.max.y) continue;
                     if (best is null || g.transform.position.z < best.transform.position.z

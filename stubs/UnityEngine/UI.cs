@@ -35,6 +35,19 @@ namespace UnityEngine.EventSystems
         /// Active in the hierarchy and enabled.
         public virtual bool IsActive() => isActiveAndEnabled;
     }
+
+    public enum EventTriggerType { PointerEnter, PointerExit }
+    public class BaseEventData { }
+
+    /// The scene's pointer bindings on a UI control; Player.Point sends them.
+    public class EventTrigger : MonoBehaviour
+    {
+        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+        [Serializable] public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
+        public List<Entry> triggers { get; set; } = new List<Entry>();
+
+        internal void Send(EventTriggerType id) { foreach (var e in triggers.ToArray()) if (e.eventID == id) e.callback.Invoke(new BaseEventData()); }
+    }
 }
 
 namespace UnityEngine
