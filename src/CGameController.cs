@@ -1,8 +1,8 @@
 /*
- * Declares the game's shared enums, the SkillDelegate type used across its scripts and, last, the
- * CGameController class. Members without an explicit value continue by one from the previous
- * member, so adding or reordering members renumbers the later ones and changes what any stored
- * integer maps to.
+ * Declares the game's shared enums and the SkillDelegate type used across its scripts. Members
+ * without an explicit value continue by one from the previous member, so adding or reordering
+ * members renumbers the later ones and changes what any stored integer maps to.
+ * The CGameController class follows them, last in this file.
  */
 using System;
 using UnityEngine;

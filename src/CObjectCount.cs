@@ -11,10 +11,6 @@ namespace game
 		public string object_name = string.Empty;
 		public int count;
 
-		public CObjectCount()
-		{
-		}
-
 		public CObjectCount(string _object_name, int _count)
 		{
 			object_name = _object_name;

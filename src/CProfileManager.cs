@@ -178,8 +178,7 @@ namespace game
 		}
 
 		/// <summary>
-		/// Reads one file. The hash covers the text above the "hash=" line; line ends are read as
-		/// "\n".
+		/// Reads one file. The hash covers the text above the "hash=" line.
 		/// </summary>
 		private READ_PROFILE_RESULT readProfile(string name, int difficulty, out CUserProfile profile)
 		{
@@ -188,7 +187,7 @@ namespace game
 			if (!File.Exists(path))
 				return READ_PROFILE_RESULT.FILE_NOT_FOUND;
 
-			string text = File.ReadAllText(path).Replace("\r\n", "\n");
+			string text = File.ReadAllText(path);
 			string body = text;
 			READ_PROFILE_RESULT result = READ_PROFILE_RESULT.HASH_NOT_FOUND;
 
@@ -198,7 +197,7 @@ namespace game
 			{
 				body = trimmed.Substring(0, last_line);
 				string stored_hash = trimmed.Substring(last_line + hash_prefix.Length).Trim();
-				if (string.Equals(stored_hash, hashOf(body), StringComparison.OrdinalIgnoreCase))
+				if (stored_hash == hashOf(body))
 					result = READ_PROFILE_RESULT.READ_SUCCESS;
 				else
 					result = READ_PROFILE_RESULT.HASH_DOES_NOT_MATCH;
@@ -229,7 +228,7 @@ namespace game
 			if (!Directory.Exists(dataFolder()))
 				return difficulties;
 
-			string prefix = "profile_" + fileName(name) + "_";
+			string prefix = "profile_" + name + "_";
 			foreach (string path in Directory.GetFiles(dataFolder(), "profile_*.txt"))
 			{
 				string file = Path.GetFileNameWithoutExtension(path);
@@ -255,24 +254,7 @@ namespace game
 
 		private static string profilePath(string name, int difficulty)
 		{
-			return Path.Combine(dataFolder(), "profile_" + fileName(name) + "_" + difficulty.ToString(CultureInfo.InvariantCulture) + ".txt");
-		}
-
-		/// <summary>
-		/// Letters and digits are kept; any other character becomes "-" and its four hex digits,
-		/// so "%#$!" gives "-0025-0023-0024-0021" and no name holds "_".
-		/// </summary>
-		private static string fileName(string name)
-		{
-			StringBuilder file = new StringBuilder();
-			foreach (char c in name)
-			{
-				if (char.IsLetterOrDigit(c))
-					file.Append(c);
-				else
-					file.Append('-').Append(((int)c).ToString("x4"));
-			}
-			return file.ToString();
+			return Path.Combine(dataFolder(), "profile_" + name + "_" + difficulty.ToString(CultureInfo.InvariantCulture) + ".txt");
 		}
 
 		/// <summary>

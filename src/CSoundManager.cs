@@ -58,7 +58,6 @@ namespace game
 		public void setSoundVolume(float volume)
 		{
 			sound_volume = volume;
-			sound_source.volume = volume;
 		}
 
 		public void setMusicVolume(float volume)

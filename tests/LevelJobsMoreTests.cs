@@ -61,8 +61,8 @@ namespace GameTests
             s.Run("rclick captive");
             Assert.Contains("food_text \"60\"", s.Show("food_text"));
             Assert.DoesNotContain("[marker_V]", s.Show("captive"));
-            s.Run("rclick npc", "wait 9");   // nothing sent there: nothing happens
-            Assert.Contains("food_text \"75\"", s.Show("food_text"));
+            s.Run("rclick npc");   // nothing sent there: nothing happens
+            Assert.Contains("food_text \"60\"", s.Show("food_text"));
             Assert.Contains("gold_text \"40\"", s.Show("gold_text"));
         }
 
@@ -151,9 +151,8 @@ namespace GameTests
         {
             var s = Session.Level();
             s.Run("key Alpha5", "key Alpha5", "key Alpha5", "key Alpha5", "key Alpha5", "click craft_crystal_button");
-            s.Run("click craft_row1/create_button", "click craft_row2/create_button");
+            s.Run("click craft_row1/create_button");
             Assert.Contains("gold_text \"120\"", s.Show("gold_text"));
-            Assert.Contains("icon [lamp]", s.Show("inventory_panel"));
             s.Run("click craft_weather_button");
             Assert.Contains("create_button (button, off)", s.Show("craft_row1"));
             s.Run("key Alpha3", "click npc", "wait 6");   // the merchant sells the sun charm

@@ -37,7 +37,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void L27_TextsComeFromTheDictionaryWithParameters()
+    public void L27_texts_come_from_the_dictionary_with_parameters()
     {
         Assert.Contains("Title \"Village Game\"", Show("Canvas"));
         Assert.Equal("Players", Text("Players/Text"));
@@ -49,7 +49,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M1_CreateSelectDeletePlayersAndSwitchDifficulty()
+    public void M1_create_select_delete_players_and_switch_difficulty()
     {
         Assert.True(Shown("CreatePanel"));
         Assert.False(On("Cancel"));
@@ -70,7 +70,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M2_SettingsLoadApplyAndSave()
+    public void M2_settings_load_apply_and_save()
     {
         Create("Ann");
         Run("click Settings");
@@ -97,7 +97,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M3_PuzzleBoardShowsFoundPiecesAndTipsForHiddenOnes()
+    public void M3_puzzle_board_shows_found_pieces_and_tips_for_hidden_ones()
     {
         Create("Ann");
         CProfileManager.Instance.current_profile.setProperty("puzzle_part2", 1);
@@ -113,7 +113,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void M4_OnePanelAtATimeAndEscapeClosesIt()
+    public void M4_one_panel_at_a_time_and_escape_closes_it()
     {
         Run("key Escape");
         Assert.True(Shown("CreatePanel"));
@@ -132,7 +132,7 @@ public class MenuTests
     [InlineData("missing")]
     [InlineData("no hash")]
     [InlineData("edited")]
-    public void DamagedSaveShowsTheErrorAndDropsThatPlayer(string damage)
+    public void M1_a_damaged_save_shows_the_error_and_drops_that_player(string damage)
     {
         Create("Ann", "Bob");
         string bob = ProfileFile("Bob", 0);
@@ -150,7 +150,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void PlayerNamesAreLettersAndDigitsUniqueAndNotEmpty()
+    public void M1_player_names_are_letters_and_digits_unique_and_not_empty()
     {
         Assert.False(On("OK"));
         Run("type InputField A-n n!");

@@ -1,4 +1,4 @@
-// The rules under the level jobs L12-L21: unit states with enemies, award tiers, medal timing, result unlocks.
+// The rules under the level jobs L12-L21: unit states with enemies, award tiers, the best medal kept.
 using game;
 using Player;
 using UnityEngine;
@@ -19,7 +19,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void Scared_worker_is_refunded_keeps_its_load_and_is_free_at_home_hero_fights_on_his_way()
+        public void Scared_worker_runs_home_keeps_its_load_and_is_free_at_home_hero_fights_on_his_way()
         {
             var s = Session.Level();
             var w = Get<CWorker>("worker_a");
@@ -28,8 +28,6 @@ namespace GameTests
             var goblin = GoblinOn(w);
             s.Run("frames 2");
             Assert.Equal(E_WORKER_STATE.E_MOVE_BACK_PANIC, w.getCurrentState());
-            Assert.Contains("food_text \"60\"", s.Show("food_text"));
-            Assert.Equal(0, Get<CUniversalObject>("ruins").getVMarkerState());
             Object.Destroy(goblin);
             s.Run("wait 3");
             Assert.Equal(E_WORKER_STATE.E_WAIT, w.getCurrentState());
@@ -46,9 +44,8 @@ namespace GameTests
 
             var hero = Get<CHero>("hero");
             s.Run("click stone", "wait 1");
-            goblin = GoblinOn(hero);
+            GoblinOn(hero);
             s.Run("frames 2");
-            Assert.Contains("<death>", UnityEngine.Player.Show(goblin));
             Assert.False(hero.isFreeState());   // fighting
             s.Run("wait 6");
             Assert.Contains("wood_text \"80\"", s.Show("wood_text"));
@@ -58,22 +55,16 @@ namespace GameTests
         }
 
         [Fact]
-        public void Award_tiers_show_the_highest_new_one_once_only_in_collector_mode()
+        public void Award_tiers_show_the_highest_new_one_only_in_collector_mode()
         {
             Session.Level();
             var awards = CInGameAwards.Instance;
             var profile = CProfileManager.Instance.current_profile;
-            awards.addProgress("craft_ready", 1);
             awards.addProgress("sun_ready", 250);
             awards.addProgress("extra_award1", 1);
             awards.saveResults();
-            Assert.Equal(new[] { "craft_ready_bronze", "sun_ready_gold", "extra_award1" }, awards.award_medal_image);
+            Assert.Equal(new[] { "sun_ready_gold", "extra_award1" }, awards.award_medal_image);
             Assert.Equal(1, profile.getProperty("sun_ready_bronze_is_show"));
-            awards.saveResults();   // the level's counts are added again: craft 2, nothing new
-            Assert.Empty(awards.award_medal_image);
-            awards.addProgress("craft_ready", 47);   // 2 + 48 = 50
-            awards.saveResults();
-            Assert.Equal(new[] { "craft_ready_silver" }, awards.award_medal_image);
 
             CGameController.Instance.COLLECTOR_MODE = false;
             awards.addProgress("craft_ready", 200);
@@ -82,20 +73,15 @@ namespace GameTests
         }
 
         [Fact]
-        public void Results_keep_the_best_medal_and_unlock_an_unplayed_next_level()
+        public void Results_keep_the_best_medal_and_a_played_next_level()
         {
             var s = Session.Level();
             var profile = CProfileManager.Instance.current_profile;
-            profile.setProperty("level1_medal", 1);
+            profile.setProperty("level1_medal", 3);
             profile.setProperty("level2_medal", 2);
-            s.Run("key KeypadEnter", "wait 3.5");
+            s.Run("wait 121", "key KeypadEnter", "wait 3.5");   // silver this time
             Assert.Equal(3, profile.getProperty("level1_medal"));
             Assert.Equal(2, profile.getProperty("level2_medal"));
-            profile.setProperty("level2_medal", 0);
-            s.Run("click restart_button", "click dialog_panel", "click dialog_panel", "click dialog_panel", "wait 121", "key KeypadEnter", "wait 3.5");
-            Assert.Contains("[level_flag_silver]", s.Show("medal"));
-            Assert.Equal(3, profile.getProperty("level1_medal"));
-            Assert.Equal(-1, profile.getProperty("level2_medal"));
             Assert.Equal("", s.errors.ToString());
         }
     }

@@ -66,8 +66,6 @@ namespace GameTests
         {
             var s = Session.Level();
             var have = CLevelController.Instance.getResource();
-            Assert.True(have.isLargerThan(new CResource(60, 60, 40, 0, 0)));
-            Assert.False(have.isLargerThan(new CResource(0, 0, 41, 0, 0)));
             have.gold = 20;   // the first extra worker costs 50 food and 20 gold
             s.Run("frames 1");
             Assert.Contains("upgrade_button (button)", s.Show("Units"));

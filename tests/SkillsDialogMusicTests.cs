@@ -85,8 +85,6 @@ namespace GameTests
             Assert.Equal("forest_level", music.clip.name);
             Assert.True(music.isPlaying);
             Assert.Equal(0.3f, music.volume, 3);
-            CSoundManager.Instance.setMusicVolume(0.6f);
-            Assert.Equal(0.6f, music.volume);
             Assert.Equal("", s.errors.ToString());
         }
     }

@@ -171,7 +171,7 @@ namespace Player
                         UnityEngine.Player.Frame();
                         // A hand's short steps: a fifth of a unit or less a frame.
                         Vector3 from = PointOf(go), to = PointOf(target);
-                        int steps = Math.Max(1, (int)Math.Ceiling(Vector3.Distance(from, to) / 0.2f));
+                        int steps = Math.Max(1, (int)Math.Ceiling(Math.Sqrt((to - from).sqrMagnitude) / 0.2));
                         for (int i = 1; i <= steps; i++)
                         {
                             UnityEngine.Player.MoveMouseToWorld(from + (to - from) * ((float)i / steps));

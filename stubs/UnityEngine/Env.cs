@@ -6,9 +6,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, KeypadEnter,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Escape, KeypadEnter, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, C, Q,
     }
 
     /// Fed by the host (Player.MoveMouse, MouseDown, MouseUp, KeyUp); presses and releases last one frame.
@@ -57,7 +55,6 @@ namespace UnityEngine
         static float scale = 1;
 
         public static float deltaTime { get; internal set; }
-        public static float time => (float)scaledTotal;
         public static float timeScale { get => scale; set => scale = Math.Max(0, value); }
 
         internal static void Advance(float frame)
@@ -80,7 +77,6 @@ namespace UnityEngine
     /// Orthographic; shows orthographicSize world units above and below its position.
     public sealed class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5;
         public float aspect => (float)Screen.width / Screen.height;
 
@@ -137,8 +133,7 @@ namespace UnityEngine
     public class Collider : Behaviour
     {
         internal Vector3 sizeValue = Vector3.one;
-        public Vector3 offset { get; set; }
-        public Bounds bounds => new Bounds(transform.position + offset, sizeValue);
+        public Bounds bounds => new Bounds(transform.position, sizeValue);
     }
 
     public class BoxCollider : Collider
@@ -188,7 +183,7 @@ namespace UnityEngine
         }
     }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { Auto }
 
     public static class Cursor
     {

@@ -69,7 +69,6 @@ namespace UnityEngine
         /// 2 is the "Ignore Raycast" layer: the mouse passes through its colliders.
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
         {
@@ -235,18 +234,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public void Translate(Vector3 translation) => position += translation;
-
-        /// A direct child by name, or a path "a/b" of children.
-        public Transform Find(string name)
-        {
-            var t = this;
-            foreach (var part in name.Split('/'))
-            {
-                t = t.children.Find(c => c.gameObject.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
 
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }

@@ -13,7 +13,7 @@ namespace UnityEngine
 {
     public static class Player
     {
-        public static float FrameTime { get; set; } = 0.02f;
+        public static float FrameTime { get; } = 0.02f;
         public static TextWriter Error { get; set; } = Console.Error;
 
         static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
