@@ -1,4 +1,4 @@
-// Stand-in for the game engine: UI widgets, UnityEvent, Canvas and RectTransformUtility.
+// Stand-in for the game engine: UI widgets, UnityEvent, pointer bindings (EventTrigger), Canvas and RectTransformUtility.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
