@@ -76,18 +76,20 @@ public class MenuTests
         Run("click Settings");
         Assert.Contains("Music =1", Show("SettingsPanel"));
         Assert.NotNull(Cursor.texture);
-        Run("slider Music 0.3", "slider Sound 0.5", "toggle Cursor on", "click PlaySound", "click Save");
-        Assert.Equal(0.5f, CSoundManager.Instance.sound_volume);
-        Assert.Null(Cursor.texture);
+        Run("slider Music 0.3", "slider Sound 0.5", "toggle Cursor on", "click PlaySound", "slider Sound 0.7", "click PlaySound");
         var sample = Host.Find("SettingsPanel").GetComponent<AudioSource>();
-        Assert.True(sample.isPlaying);
         Assert.Equal(0.5f, sample.volume);
+        Run("wait 1", "click PlaySound", "click Save");
+        Assert.True(sample.isPlaying);
+        Assert.Equal(0.7f, sample.volume);
+        Assert.Equal(0.7f, CSoundManager.Instance.sound_volume);
+        Assert.Null(Cursor.texture);
         Run("click Players", "toggle Relax on", "click Settings");
         Assert.Contains("Music =0.3", Show("SettingsPanel"));
 
         Launch();
         Run("click Settings");
-        Assert.Contains("Sound =0.5", Show("SettingsPanel"));
+        Assert.Contains("Sound =0.7", Show("SettingsPanel"));
         Assert.Contains("Cursor [x]", Show("SettingsPanel"));
         CScreenResolutionController.Instance.IsFailWindowed = true;
         Run("toggle FullScreen off");

@@ -5,7 +5,11 @@ namespace UnityEngine
 {
     public class Sprite : Object { }
     public class Texture2D : Object { }
-    public class AudioClip : Object { }
+    /// Every placeholder clip lasts one second.
+    public class AudioClip : Object
+    {
+        public float length => 1;
+    }
     public class RuntimeAnimatorController : Object { }
 
     public class TextAsset : Object
@@ -70,18 +74,20 @@ namespace UnityEngine
         public void Clear() { }
     }
 
-    /// Plays nothing: a started clip counts as playing until Stop or Pause.
+    /// Plays nothing: a started clip counts as playing until Stop or Pause, or, if it doesn't loop,
+    /// until its length of unscaled time has passed.
     public class AudioSource : Behaviour
     {
-        bool paused;
+        bool playing, paused;
+        double ends, left;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
         public bool loop { get; set; }
-        public bool isPlaying { get; private set; }
+        public bool isPlaying => playing && (loop || !clip || Time.unscaledTotal < ends);
 
-        public void Play() { isPlaying = true; paused = false; if (!loop && clip) Player.sounds.Add(clip.name + " at " + volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)); }
-        public void Stop() { isPlaying = false; paused = false; }
-        public void Pause() { if (isPlaying) { isPlaying = false; paused = true; } }
-        public void UnPause() { if (paused) { isPlaying = true; paused = false; } }
+        public void Play() { playing = true; paused = false; ends = Time.unscaledTotal + (clip ? clip.length : 0); if (!loop && clip) Player.sounds.Add(clip.name + " at " + volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)); }
+        public void Stop() { playing = false; paused = false; }
+        public void Pause() { if (isPlaying) { left = ends - Time.unscaledTotal; playing = false; paused = true; } }
+        public void UnPause() { if (paused) { ends = Time.unscaledTotal + left; playing = true; paused = false; } }
     }
 }
