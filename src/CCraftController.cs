@@ -119,10 +119,6 @@ namespace game
 					}
 				}
 				if ( but.gameObject.name == "craft_weather_button" ) {
-					// z is cleared so the weather effect spawns in the 2D plane at the button's
-					// screen spot.
-					weather_position = but.gameObject.transform.position;
-					weather_position.z = 0;
 					weather_particle = CommonIncludes.getChildGameObject (but.gameObject, "particle").GetComponent<ParticleSystem>();
 					if ( weather_objects > 0 ) {
 						but.GetComponent<RectTransform> ().anchoredPosition = button_position [index];
@@ -130,6 +126,10 @@ namespace game
 					} else {
 						but.gameObject.SetActive (false);
 					}
+					// Read once the button sits in its slot; z is cleared so the weather effect
+					// spawns in the 2D plane at the button's screen spot.
+					weather_position = but.gameObject.transform.position;
+					weather_position.z = 0;
 				}
 			}
 		}
@@ -139,15 +139,16 @@ namespace game
 		{
 			if ( Input.GetMouseButtonDown(0) && panel_visible ) {
 				bool outside = true;
-				// Only visible rows count; a click is outside when it misses every active row, so
-				// clicking any row keeps the panel open.
+				// Only visible rows count; a click is outside when it misses every active row and the
+				// pressed kind button, so clicking any row keeps the panel open and pressCraftButton
+				// closes it when that button is pressed again.
 				for (int i = 0; i < craftUI_list.Count; i++) {
 					if ( craftUI_list[i].gameObject.activeSelf ) {
 						bool isPanelOutside = isClickedOutside (craftUI_list[i].gameObject);
 						outside &= isPanelOutside;
 					}
 				}
-				if ( outside ) {
+				if ( outside && isClickedOutside (current_press_button.gameObject) ) {
 					hidePanel ();
 				}
 			}

@@ -81,9 +81,9 @@ public class CDialog : MonoBehaviour
 				string current_text=string.Empty;
 				if(TextReplaceController.instance)
 					current_text=TextReplaceController.instance.getTextByKey(strings_key+current_string);
-				// Here an empty string ends the dialog, while showNextString treats the "%key%"
-				// placeholder as the end.
-				if(current_text==string.Empty) //Keine Text gelesen. Verlasse Dialog
+				// An empty string (no text controller) or the "%key%" placeholder (no text for line
+				// 1) ends the dialog, as the placeholder does in showNextString.
+				if(current_text==string.Empty || current_text==("%"+strings_key+current_string+"%")) //Keine Text gelesen. Verlasse Dialog
 				{
 					hidePanel();
 					return;

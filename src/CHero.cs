@@ -113,6 +113,7 @@ namespace game{
 				state=E_HERO_STATE.E_HERO_WAIT_AFTER;
 				setIdleState();//stay
 				target=null;
+				work_current_timer=0; //the next job starts its timer from zero
 			}
 		}
 		

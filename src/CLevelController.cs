@@ -76,7 +76,7 @@ public class CLevelController : MonoBehaviour
 		return resource;
 	}
 
-	public void addResourceByType(RESOURCE_TYPE type, int count)
+	public void addResourceByType(RESOURCE_TYPE type, int count, bool need_show = true)
 	{
 		if (count == 0)
 			return;
@@ -89,7 +89,8 @@ public class CLevelController : MonoBehaviour
 		if (type != RESOURCE_TYPE.E_REPUTE) //game statistics
 			resource_collected += count;
 
-		showIncomeText (type, count);
+		if (need_show)
+			showIncomeText (type, count);
 
 		AudioSource source = gameObject.GetComponent<AudioSource> ();
 		if (CSoundManager.Instance)
@@ -154,9 +155,8 @@ public class CLevelController : MonoBehaviour
 		RESOURCE_TYPE res =  (RESOURCE_TYPE)Random.Range(0,2);
 		// 20 to 45 in steps of 5: 0..5 times 5 plus 20.
 		int count = Random.Range (0, 6) * 5 + 20;
-		// addResourceByType already shows a label for this amount, so this method makes a second
-		// one.
-		addResourceByType(res, count);
+		// The label for this amount is shown here, at pos, in place of the one at the door.
+		addResourceByType(res, count, false);
 
 		GameObject income_text = (GameObject)Instantiate(Resources.Load("IncomeText"));
 		income_text.transform.parent = this.transform;

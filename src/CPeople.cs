@@ -223,11 +223,15 @@ namespace game
         {
 
             road.Clear();
-            road = CWaypoins.Instance.getPath(from, to);
+            // No route (null) is taken as an empty path.
+            road = CWaypoins.Instance.getPath(from, to) ?? road;
 
-            // An empty path leaves the character where it is and does not start any movement.
+            // An empty path leaves the character where it is and stops any walk under way.
             if (road.Count == 0)
+            {
+                isMoving = false;
                 return;
+            }
 
             start_point_number = from;
             finish_point_number = to;
@@ -295,10 +299,13 @@ namespace game
             int from = this.current_point_number;
             
             road.Clear();
-            road = CWaypoins.Instance.getPath(from, to);
+            road = CWaypoins.Instance.getPath(from, to) ?? road;
 
             if (road.Count == 0)
+            {
+                isMoving = false;
                 return;
+            }
 
             start_point_number = from;
             finish_point_number = to;

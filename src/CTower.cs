@@ -34,8 +34,8 @@ namespace game {
 		}
 		
 		/// <summary>
-		/// Endless loop: polls every wait_timer seconds and, after a shot, waits cd_timer more
-		/// before the next poll.
+		/// Endless loop: polls every wait_timer seconds and, after a shot, waits for the single
+		/// bullet's flight and cd_timer more before the next poll.
 		/// </summary>
 		IEnumerator blast() {
 			var conf = gameObject.GetComponent<CUniversalObject>().config;
@@ -47,7 +47,7 @@ namespace game {
 					if (enemy && enemy.weather == conf.getCurrentStage().weather) {
 						audio.Play();
 						enemy.setWeather();
-						StartCoroutine(bulletFly(enemy));
+						yield return StartCoroutine(bulletFly(enemy));
 						yield return new WaitForSeconds(cd_timer);
 					}
 				}

@@ -80,7 +80,7 @@ namespace game {
               if (tutorial_hint.start_object_count <= CLevelController.Instance.getObjectCount(tutorial_hint.start_object_name, tutorial_hint.start_object_stage)) {
                 showHint();
               }
-              if (tutorial_hint.start_object_count <= CLevelController.Instance.getInventoryObjectCount(tutorial_hint.start_object_name)) {
+              else if (tutorial_hint.start_object_count <= CLevelController.Instance.getInventoryObjectCount(tutorial_hint.start_object_name)) {
                 showHint();
               }
             }
@@ -90,7 +90,7 @@ namespace game {
               if (tutorial_hint.hint_object != null && tutorial_hint.hint_object.gameObject.activeSelf) {
                 showHint();
               }
-              if (tutorial_hint.hint_transform != null && tutorial_hint.hint_transform.gameObject.activeSelf) {
+              else if (tutorial_hint.hint_transform != null && tutorial_hint.hint_transform.gameObject.activeSelf) {
                 showHint();
               }
             }
@@ -115,7 +115,7 @@ namespace game {
             if (tutorial_hint.finish_object_count <= CLevelController.Instance.getObjectCount(tutorial_hint.finish_object_name, tutorial_hint.finish_object_stage)) {
               hideHint();
             }
-            if (tutorial_hint.finish_object_count <= CLevelController.Instance.getInventoryObjectCount(tutorial_hint.finish_object_name)) {
+            else if (tutorial_hint.finish_object_count <= CLevelController.Instance.getInventoryObjectCount(tutorial_hint.finish_object_name)) {
               hideHint();
             }
           }

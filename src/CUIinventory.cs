@@ -9,7 +9,8 @@ namespace game {
 /// </summary>
 public class CUIinventory : MonoBehaviour {
 
-	private List<CInventoryUIObject> inventoryUI_list;
+	// Filled once by Start, so the slots outlive the component being disabled and enabled again.
+	private List<CInventoryUIObject> inventoryUI_list = new List<CInventoryUIObject>();
 
 	public GameObject inventory_panel;
 
@@ -20,7 +21,6 @@ public class CUIinventory : MonoBehaviour {
 	void OnEnable () {
 		// Kept as a static so other code can reach the bar; the latest enabled instance wins.
 		Instance = this;
-		inventoryUI_list = new List<CInventoryUIObject>();
 	}
 
 	void Start () {

@@ -148,6 +148,9 @@ namespace game
         }
 
         public void addArtefactWorker() {
+            // A plain worker, like a bought one: a star flag left from a removed magick worker is
+            // cleared.
+            workers[workersCount].starActive = false;
             workersCount++;
         }
        

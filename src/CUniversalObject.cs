@@ -434,8 +434,8 @@ namespace game
 
         /// <summary>
         /// Undoes a sent job. It removes one V marker, or all of them with _all_targets, refunds
-        /// one stage price, stops work and rewinds each frame node to its first frame. Build places
-        /// left in a build_ stage return to default_stage.
+        /// one stage price per marker removed (at least one), stops work and rewinds each frame
+        /// node to its first frame. Build places left in a build_ stage return to default_stage.
         /// </summary>
         public void resetObject(bool _all_targets = false)
         {
@@ -445,6 +445,9 @@ namespace game
                 while (current_V_marker_visible > 0)
                 {
                     showMarker_V(false);
+                    // Each marker stands for one price paid; the refund below covers the last.
+                    if (current_V_marker_visible > 0)
+                        giveBackPrice();
                 }
             }
             else

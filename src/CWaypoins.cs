@@ -59,6 +59,9 @@ namespace game
             foreach(Point p in points){
                 p.search_type = -1;
             }
+            // The root counts as visited, so a search that is not looking for it never queues it
+            // again.
+            points[from].search_type = type;
             queue.Add(points[from]);
             newQueue.Clear();
             while (!finish)
@@ -115,7 +118,8 @@ namespace game
             if (!readWay(to, from, true))
                 return null;
             answer.Add(points[from].point_number);
-            Point start = points[from].search_parent;  
+            // From a point to itself the path is that point twice.
+            Point start = from == to ? points[to] : points[from].search_parent;  
             while (start != points[to])
             {
                 if(start == null){
@@ -162,8 +166,8 @@ namespace game
         {
             List<int> way = getPath(from, to);
             // The first and last entries are the endpoints themselves, so only intermediate points
-            // count as danger.
-            for (int i = 1; i < way.Count - 1; i++)
+            // count as danger; no route (null) has none.
+            for (int i = 1; way != null && i < way.Count - 1; i++)
             {
                 if (points[way[i]].isDanger())
                 {

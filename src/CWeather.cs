@@ -333,6 +333,9 @@ namespace game
                     {
                         if (eney.weather == weather_type || eney.weather == weather_type2)
                         {
+                            // No matching building is under the icon now, so one chosen earlier
+                            // is let go.
+                            hit_object = null;
                             if (hit_enemy == null)
                             {
                                 hit_enemy = eney;

@@ -126,6 +126,8 @@ namespace game
                 state = E_WORKER_STATE.E_WAIT_AFTER;
                 setIdleState();
                 target = null;
+                // An unfinished job's time is dropped, so the next job starts from zero.
+                work_current_timer = 0;
             }
         }
 
@@ -164,7 +166,7 @@ namespace game
                                 }
                             }
                             // startWorking is called after the work time is read, and the timer
-                            // counts from the value the last job left behind.
+                            // counts from zero.
                             work_max_timer = target.getWorkTime();
                             target.startWorking();
                             if (work_max_timer > 0 && timing_slider != null)
