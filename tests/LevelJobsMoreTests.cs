@@ -153,6 +153,10 @@ namespace GameTests
             s.Run("key Alpha5", "key Alpha5", "key Alpha5", "key Alpha5", "key Alpha5", "click craft_crystal_button");
             s.Run("click craft_row1/create_button");
             Assert.Contains("gold_text \"120\"", s.Show("gold_text"));
+            // A hand's click on the open kind's button again (pressed and let go on it, then its
+            // click) closes the panel.
+            s.Run("drag craft_crystal_button craft_crystal_button", "click craft_crystal_button");
+            Assert.Equal("craft_row1 is not shown\n", s.Show("craft_row1"));
             s.Run("click craft_weather_button");
             Assert.Contains("create_button (button, off)", s.Show("craft_row1"));
             s.Run("key Alpha3", "click npc", "wait 6");   // the merchant sells the sun charm
