@@ -179,6 +179,11 @@ namespace GameTests
             Assert.Contains("slot1 [inventory_slot]\n    icon [fairy]\n    text \"1\"", bar);
             Assert.Contains("slot2 [inventory_slot]\n    icon [rag]", bar);
             Assert.DoesNotContain("crystals", bar);
+            var ui = Get<CUIinventory>("inventory_panel");   // turned off and on again, it keeps its slots
+            ui.enabled = false;
+            ui.enabled = true;
+            s.Run("key Alpha5");
+            Assert.Contains("icon [crystals]", s.Show("inventory_panel"));
         }
     }
 }

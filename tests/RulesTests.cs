@@ -13,9 +13,9 @@ namespace GameTests
         static T Get<T>(string name) => Host.Find(name).GetComponent<T>();
 
         [Fact]
-        public void Waypoints_avoid_a_dangerous_point_report_an_unavoidable_one_and_give_null_without_a_route()
+        public void Waypoints_avoid_a_dangerous_point_report_an_unavoidable_one_and_give_null_without_a_route_where_a_walk_stops()
         {
-            Session.Level();
+            var s = Session.Level();
             var w = CWaypoins.Instance;
             w.getPoint(2).setDanger(true);
             Assert.DoesNotContain(2, w.getPath(0, 3));
@@ -26,6 +26,16 @@ namespace GameTests
             Assert.Null(w.getPath(0, w.points.Count - 1));
             Assert.Null(w.getPath(w.points.Count - 1, 0));
             Assert.Null(w.getPath(0, 99));
+            Assert.Equal(-1, w.isRoadDanger(0, w.points.Count - 1));
+            var worker = Get<CWorker>("worker_a");
+            var hero = Get<CHero>("hero");
+            s.Run("click bush", "click stone", "wait 0.5");   // both on their way
+            worker.moveFromTo(0, w.points.Count - 1);
+            hero.moveTo(w.points.Count - 1);
+            Assert.False(worker.isMoving);
+            Assert.False(hero.isMoving);
+            s.Run("frames 3");
+            Assert.Equal("", s.errors.ToString());
         }
 
         [Fact]
