@@ -235,6 +235,7 @@ namespace game{
 			yield break;
 		enemy.setWeather();
 		string tmp_prefix=prefix_text;
+		bool was_moving=isMoving; //a hero standing still stays still after the fight
 		pauseMove(true);
 		if(hero_type!=E_PEOPLE_TYPE.E_WOMAN_HERO)//warrior atack?magic stick
 			setStaticState("attack_");
@@ -250,7 +251,7 @@ namespace game{
 		is_fight_state=false;
 		// Brings back the movement animation prefix that was in use before the fight.
 		setStaticState(tmp_prefix);
-		pauseMove(false);
+		pauseMove(!was_moving);
 	}
 		
 }

@@ -19,7 +19,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void Scared_worker_runs_home_keeps_its_load_and_is_free_at_home_hero_fights_on_his_way()
+        public void Scared_worker_runs_home_keeps_its_load_and_is_free_at_home_hero_fights_on_his_way_and_still_stands_after_a_fight_at_home()
         {
             var s = Session.Level();
             var w = Get<CWorker>("worker_a");
@@ -51,6 +51,10 @@ namespace GameTests
             Assert.Contains("wood_text \"80\"", s.Show("wood_text"));
             Assert.Equal(E_HERO_STATE.E_HERO_MOVE_FROM, hero.getCurrentState());
             Assert.True(hero.isFreeState());
+            s.Run("wait 4");
+            GoblinOn(hero);   // at home, standing
+            s.Run("wait 2");
+            Assert.False(hero.isMoving);
             Assert.Equal("", s.errors.ToString());
         }
 
