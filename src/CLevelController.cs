@@ -560,7 +560,8 @@ public class CLevelController : MonoBehaviour
 			// open.
 			Time.timeScale = 0f;
 		} else {
-			Time.timeScale = 1f;
+			// A dialog still open keeps the level paused until it is read.
+			Time.timeScale = (gameObject.GetComponent<CDialog>() && gameObject.GetComponent<CDialog>().dialog_panel.activeSelf) ? 0f : 1f;
 		}
 		// Uses CSoundManager.Instance without the null check used elsewhere.
 		CSoundManager.Instance.buttonClick ();

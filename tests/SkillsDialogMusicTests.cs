@@ -63,6 +63,8 @@ namespace GameTests
             Assert.Contains("bubble_right [dialog_bubble_right]", dialog);
             Assert.Contains("\"Welcome! The village needs food before winter.\"", dialog);
             Assert.DoesNotContain("bubble_left", dialog);
+            s.Run("key Escape", "click resume_button");
+            Assert.Equal(0f, Time.timeScale);   // the dialog still holds the level
             s.Run("click dialog_panel");
             Assert.Contains("bubble_left [dialog_bubble_left]", s.Show("dialog_panel"));
             Assert.Contains("\"We will gather berries and build a mill, my king.\"", s.Show("bubble_left"));
