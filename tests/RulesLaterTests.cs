@@ -59,6 +59,18 @@ namespace GameTests
         }
 
         [Fact]
+        public void A_scare_refunds_every_worker_sent_to_the_object()
+        {
+            var s = Session.Level();
+            Get<CUniversalObject>("captive").config.getCurrentStage().worker_count = 2;   // as an inspector may set it
+            s.Run("wait 42", "click captive", "click captive");   // both roads run through the goblin
+            Assert.Contains("food_text \"40\"", s.Show("food_text"));
+            s.Run("wait 3");
+            Assert.Contains("food_text \"60\"", s.Show("food_text"));
+            Assert.Equal("", s.errors.ToString());
+        }
+
+        [Fact]
         public void Award_tiers_show_the_highest_new_one_only_in_collector_mode()
         {
             Session.Level();
