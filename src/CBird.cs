@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 public class CBird : MonoBehaviour {
 
-	public static List<int> ints;
-
 	Animator animator;
 	SpriteRenderer renderer;
 
@@ -93,27 +91,27 @@ public class CBird : MonoBehaviour {
 
 	void generateRandomStartPosition () {
 		setFlyDirection( direction : Random.Range(0, directionCount) );
-		Vector2 border1 = screenBorderRightUp - screenBorderLeftDown;
-		float totalLength = border1.x + border1.y;
+		Vector2 areaSize = screenBorderRightUp - screenBorderLeftDown;
+		float totalLength = areaSize.x + areaSize.y;
 		float fullRandom = Random.Range(0, totalLength);
 		Vector3 startPos;
 		// The random value is a point along one horizontal plus one vertical edge. The bird starts
 		// on the edge opposite its travel so it flies into view.
-		if (fullRandom <= border1.x) {
+		if (fullRandom <= areaSize.x) {
 			if (flyDirection.y < 0) {
-				startPos = (Vector2)new Vector2(x:screenBorderLeftDown.x + fullRandom, y:screenBorderRightUp.y);
+				startPos = new Vector2(x:screenBorderLeftDown.x + fullRandom, y:screenBorderRightUp.y);
 			} else {
-				startPos = (Vector2)new Vector2(x:screenBorderLeftDown.x + fullRandom, y:screenBorderLeftDown.y);
+				startPos = new Vector2(x:screenBorderLeftDown.x + fullRandom, y:screenBorderLeftDown.y);
 			}
 		} else {
-			fullRandom -= border1.x;
+			fullRandom -= areaSize.x;
 			if (flyDirection.x < 0) {
-				startPos = (Vector2)new Vector2(x:screenBorderRightUp.x, y:screenBorderLeftDown.y + fullRandom);
+				startPos = new Vector2(x:screenBorderRightUp.x, y:screenBorderLeftDown.y + fullRandom);
 			} else {
-				startPos = (Vector2)new Vector2(x:screenBorderLeftDown.x, y:screenBorderLeftDown.y + fullRandom);
+				startPos = new Vector2(x:screenBorderLeftDown.x, y:screenBorderLeftDown.y + fullRandom);
 			}
 		}
-		// Casting through Vector2 zeroes z, so the depth is set afterwards.
+		// A Vector2 has no z, so the depth is set afterwards.
 		startPos.z = stableZ;
 		transform.position = startPos;
 	}

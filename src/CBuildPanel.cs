@@ -353,7 +353,7 @@ namespace game
 		public bool isVisible()
 		{
 		
-			return gameObject.activeSelf ? true : false;
+			return gameObject.activeSelf;
 		}
 
 		/// <summary>

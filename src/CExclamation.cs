@@ -81,9 +81,9 @@ public class CExclamation : MonoBehaviour
 			if (!CLevelController.Instance.getResource().isLargerThan(resources)){
 				return false;
 			}
-			foreach (CObjectCount res in config.getCurrentStage().need.need_object)
+			foreach (CObjectCount need in config.getCurrentStage().need.need_object)
 			{
-				if (CLevelController.Instance.getInventoryObjectCount(res.object_name) < res.count)
+				if (CLevelController.Instance.getInventoryObjectCount(need.object_name) < need.count)
 				{
 					return false;
 				}

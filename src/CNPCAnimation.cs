@@ -43,20 +43,20 @@ namespace game
             if (NPCconfig.current_stage < 0)
                 return false;
             
-            CResource zero = NPCconfig.getCurrentStage().need.need_res;
+            CResource resources = NPCconfig.getCurrentStage().need.need_res;
 
-            if (!CLevelController.Instance.getResource().isLargerThan(zero))
+            if (!CLevelController.Instance.getResource().isLargerThan(resources))
                 return false;
 
-            foreach (CObjectCount _count in NPCconfig.getCurrentStage().need.need_object)
+            foreach (CObjectCount need in NPCconfig.getCurrentStage().need.need_object)
             {
-                if (CLevelController.Instance.getInventoryObjectCount(_count.object_name) < _count.count)
+                if (CLevelController.Instance.getInventoryObjectCount(need.object_name) < need.count)
                     return false;
             }
 
             // A stage that asks for no resources and no objects counts as not enough, so having
             // nothing to supply never yields 1.
-            if (zero.food + zero.gold + zero.wood + zero.repute == 0 && NPCconfig.getCurrentStage().need.need_object.Count == 0)
+            if (resources.food + resources.gold + resources.wood + resources.repute == 0 && NPCconfig.getCurrentStage().need.need_object.Count == 0)
                 return false;
 
             return true;

@@ -27,11 +27,11 @@ namespace game
 
             if (objectives != null)
             {
-                foreach (CObective _res in objectives)
+                foreach (CObective objective in objectives)
                 {
                     // dict_text holds a lookup key before this line and the displayed text after
                     // it.
-                    _res.dict_text = TextReplaceController.instance.getTextByKey(_res.dict_text);
+                    objective.dict_text = TextReplaceController.instance.getTextByKey(objective.dict_text);
                 }
             }
         }
@@ -39,34 +39,34 @@ namespace game
         // Update is called once per frame
         void Update()
         {
-            foreach (CObective _res in objectives)
+            foreach (CObective objective in objectives)
             {
                 // Once an objective is ready it is never checked again, so losing objects later
                 // does not undo it.
-                if (!_res.ready)
+                if (!objective.ready)
                 {
-                    if (_res.object_name != String.Empty)
+                    if (objective.object_name != String.Empty)
                     {
-                        int _count = CLevelController.Instance.getObjectCount(_res.object_name, _res.object_stage);
+                        int _count = CLevelController.Instance.getObjectCount(objective.object_name, objective.object_stage);
                         // current_count is how many are still missing: needing 5 with 2 present
                         // gives 3, and it drops to zero or below once the goal is met.
-                        _res.current_count = _res.object_count - _count;
-                        if (_res.object_count <= _count)
-                            _res.ready = true;
+                        objective.current_count = objective.object_count - _count;
+                        if (objective.object_count <= _count)
+                            objective.ready = true;
                     }
                     else
-                        if (_res.inventory_name != String.Empty)
+                        if (objective.inventory_name != String.Empty)
                     {
-                        int _count = CLevelController.Instance.getInventoryObjectCount(_res.inventory_name);
-                        _res.current_count = _res.inventory_count - _count;
-                        if (_res.inventory_count <= _count)
-                            _res.ready = true;
+                        int _count = CLevelController.Instance.getInventoryObjectCount(objective.inventory_name);
+                        objective.current_count = objective.inventory_count - _count;
+                        if (objective.inventory_count <= _count)
+                            objective.ready = true;
                     }
                     else
                     {
                         // An objective that names neither an object nor an inventory item is
                         // complete at once.
-                        _res.ready = true;
+                        objective.ready = true;
                     }
                 }
 
@@ -107,9 +107,9 @@ namespace game
         public int getCompleteCount()
         {
             int sum = 0;
-            foreach (CObective _res in objectives)
+            foreach (CObective objective in objectives)
             {
-                if (_res.ready)
+                if (objective.ready)
                     sum++;
             }
             return sum;

@@ -135,8 +135,8 @@ namespace game
         {
             // A worker walking home with an empty bag can be sent out again; a worker carrying
             // goods cannot.
-            return (state == E_WORKER_STATE.E_WAIT || state == E_WORKER_STATE.E_WAIT_AFTER
-                 || (state == E_WORKER_STATE.E_MOVE_FROM && bag.isEmpty()) ) ? true : false;
+            return state == E_WORKER_STATE.E_WAIT || state == E_WORKER_STATE.E_WAIT_AFTER
+                 || (state == E_WORKER_STATE.E_MOVE_FROM && bag.isEmpty());
         }
 
         /// <summary>

@@ -172,7 +172,7 @@ namespace game
 		{
 		     for(int i = 0; i < playersNames.Count; ++i)
 		    {
-		        CProfileManager.DeleteKey(key + i);;
+		        CProfileManager.DeleteKey(key + i);
 		        textFields[i].text = playersNames[i];
                 CProfileManager.SetString(key + i, playersNames[i]);
 		    }

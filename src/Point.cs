@@ -41,9 +41,9 @@ namespace game
         /// <summary>
         /// True for a point with zero or one child.
         /// </summary>
-        public bool isListNode()
+        public bool isLeafNode()
         {
-           return childs.Count > 1 ? false : true;
+           return childs.Count <= 1;
         }
 
         /// <summary>

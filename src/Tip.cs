@@ -16,8 +16,7 @@ namespace game
 		void Awake()
 		{
 		    texts = new Text[3];
-		    Text[] ch = this.gameObject.GetComponentsInChildren<Text>(true);
-		    foreach(Text t in ch)
+		    foreach(Text t in this.gameObject.GetComponentsInChildren<Text>(true))
 		    {
 		        if(t.name == "Name")        texts[0] = t;
 		        if(t.name == "Text")        texts[1] = t;

@@ -21,7 +21,7 @@ namespace game
         {
             // Empty only when both are null; an income with an empty object list still counts as
             // full.
-            return (resource == null && income_object == null) ? true : false;
+            return resource == null && income_object == null;
         }
 		
 		public void setEmpty(){
