@@ -26,7 +26,6 @@ namespace game
 		public GameObject water_fairy_button;
 
 		private GameObject current_button = null;
-		private BUILD_PANEL_TYPE current_panel_type = BUILD_PANEL_TYPE.BUILD_PANEL_GROUND;
 
 		/// <summary>
 		/// These are public, so designers can preset them in the Inspector. The ground and water
@@ -416,9 +415,6 @@ namespace game
 				water_fairy_button.gameObject.SetActive (true);
 
 			}
-
-			// This is stored on every call, even when b is false.
-			current_panel_type = _type;
 
 			// The buttons are switched before the panel itself is activated, so the first OnGUI
 			// pass after opening already sees the correct set.

@@ -144,8 +144,7 @@ namespace game
 				// closes it when that button is pressed again.
 				for (int i = 0; i < craftUI_list.Count; i++) {
 					if ( craftUI_list[i].gameObject.activeSelf ) {
-						bool isPanelOutside = isClickedOutside (craftUI_list[i].gameObject);
-						outside &= isPanelOutside;
+						outside &= isClickedOutside (craftUI_list[i].gameObject);
 					}
 				}
 				if ( outside && isClickedOutside (current_press_button.gameObject) ) {

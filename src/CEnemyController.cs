@@ -31,8 +31,6 @@ public class EnemyBase
 		public int from_near_point{get; private set;}///<первоначальная опорная точка маршрута врага
 		public int to_near_point{get;private set;}
 		
-		private List<CEnemy> enemy=new List<CEnemy>();
-		
 		public IEnumerator moveNextEnemy()
 	{
 		while(enable)

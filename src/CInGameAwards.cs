@@ -61,7 +61,6 @@ public class CInGameAwards : MonoBehaviour
 		{
 			if(CProfileManager.Instance==null) //не надо ничего сохранять , если текущего Профилья нет
 				return;			
-			CResource res=CLevelController.Instance.all_level_resource;
 			addProgress("food_ready",CLevelController.Instance.all_level_resource.food);
 			addProgress("wood_ready",CLevelController.Instance.all_level_resource.wood);
 			addProgress("gold_ready",CLevelController.Instance.all_level_resource.gold);

@@ -216,10 +216,10 @@ public class CLevelController : MonoBehaviour
 
 			// Level ids over 100 keep the last two digits and get a suffix: 103 gives "3(A)", 1005
 			// gives "5(B)".
-			string worker_str = (tmp_level % 100).ToString();
+			string level_str = (tmp_level % 100).ToString();
 			if (tmp_level > 100)
-				worker_str += (tmp_level > 1000) ? "(B)" : "(A)";
-			tmp = TextReplaceController.instance.getTextWithParameter<string>("Level", worker_str);
+				level_str += (tmp_level > 1000) ? "(B)" : "(A)";
+			tmp = TextReplaceController.instance.getTextWithParameter<string>("Level", level_str);
 			CommonIncludes.getChildGameObject(gameObject, "level_number_text").GetComponent<Text>().text = tmp;
 		}
 

@@ -33,10 +33,10 @@ namespace game
 				if (CGameController.Instance)
 					tmp_level = CGameController.Instance.current_level;
 
-				string worker_str = (tmp_level % 100).ToString();
+				string level_str = (tmp_level % 100).ToString();
 				if (tmp_level > 100)
-					worker_str += (tmp_level < 1000) ? " (A)" : " (B)";
-				title = TextReplaceController.instance.getTextWithParameter<string>("Level", worker_str);
+					level_str += (tmp_level < 1000) ? " (A)" : " (B)";
+				title = TextReplaceController.instance.getTextWithParameter<string>("Level", level_str);
                 CommonIncludes.getChildGameObject(gameObject, "title").GetComponent<Text>().text = title;
             }
 		

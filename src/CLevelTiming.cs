@@ -97,8 +97,8 @@ namespace game
             {
                 // Fraction of the gold span still left. With a 40 second gold time and 10 seconds
                 // elapsed it is (40 - 10) / 40 = 0.75, which becomes the image fill.
-                float __val = ((gold_timer - game_current_timer) / gold_timer);
-                if (__val <= 0)
+                float remaining = ((gold_timer - game_current_timer) / gold_timer);
+                if (remaining <= 0)
                 {
                     gold_image.SetActive(false);
                     gold_star_image.GetComponent<Animator>().Play("fall", -1, 0.0f);
@@ -109,14 +109,14 @@ namespace game
                 }
                 else
                 {
-                    gold_image.GetComponent<Image>().fillAmount = __val;
+                    gold_image.GetComponent<Image>().fillAmount = remaining;
                 }
             }
             else
                 if (silver_image.activeSelf)
             {
-                float __val = ((silver_timer - game_current_timer)/  silver_timer);
-                if (__val <= 0)
+                float remaining = ((silver_timer - game_current_timer)/  silver_timer);
+                if (remaining <= 0)
                 {
                     silver_image.SetActive(false);
                     silver_star_image.GetComponent<Animator>().Play("fall", -1, 0.0f);
@@ -125,14 +125,14 @@ namespace game
                 }
                 else
                 {
-                    silver_image.GetComponent<Image>().fillAmount = __val;
+                    silver_image.GetComponent<Image>().fillAmount = remaining;
                 }
             }
             else
                 if(bronze_image.activeSelf)
             {
-                float __val = ((bronze_timer - game_current_timer) / bronze_timer);
-                if (__val <= 0)
+                float remaining = ((bronze_timer - game_current_timer) / bronze_timer);
+                if (remaining <= 0)
                 {
                     bronze_image.SetActive(false);
                     medal = 1;
@@ -140,7 +140,7 @@ namespace game
                 }
                 else
                 {
-                    bronze_image.GetComponent<Image>().fillAmount = __val;
+                    bronze_image.GetComponent<Image>().fillAmount = remaining;
                 }
             }
             

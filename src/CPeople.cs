@@ -51,8 +51,6 @@ namespace game
 
 
         
-        private int start_point_number = -1;
-        private int finish_point_number = -1;
         /// <summary>
         /// Last waypoint reached or headed for; moveTo starts its path from here.
         /// </summary>
@@ -233,8 +231,6 @@ namespace game
                 return;
             }
 
-            start_point_number = from;
-            finish_point_number = to;
             current_point_number = from;
 
             current_Point = 0;
@@ -307,8 +303,6 @@ namespace game
                 return;
             }
 
-            start_point_number = from;
-            finish_point_number = to;
 
             current_Point = 0;
             next_Point = 0;
@@ -349,10 +343,10 @@ namespace game
             // is left as it is.
             if (CWaypoins.Instance.getPoint(road[road.Count - 1]).position == _offset)
             {
-                Vector3 p_start = CWaypoins.Instance.getPoint(road[road.Count - 1]).position;
-                Vector3 p_finish = CWaypoins.Instance.getPoint(road[road.Count - 2]).position;
+                Vector3 p_last = CWaypoins.Instance.getPoint(road[road.Count - 1]).position;
+                Vector3 p_before_last = CWaypoins.Instance.getPoint(road[road.Count - 2]).position;
 
-                RaycastHit2D[] hits = Physics2D.LinecastAll(p_finish, p_start);
+                RaycastHit2D[] hits = Physics2D.LinecastAll(p_before_last, p_last);
 
                 if (hits.Length > 0)
                 {

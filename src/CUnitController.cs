@@ -79,7 +79,7 @@ namespace game
             }
 
             int i = 1;
-            Vector3 p = pos;
+            Vector3 hero_pos = pos;
             foreach (CHero h in heroes)
             {
                 // Hero spawn points are matched by order in the list: the first hero uses
@@ -87,14 +87,14 @@ namespace game
                 wp = CommonIncludes.getChildGameObject(this.gameObject, "hero" + i.ToString() + "_pos");
                 if (wp)
                 {
-                    p = wp.transform.position;
+                    hero_pos = wp.transform.position;
                 }
                 else {
-                    p = pos;
+                    hero_pos = pos;
                 }
-                p.z = 6;
-                h.setCurrentPosition(p);
-                h.setCastleOffset(p);
+                hero_pos.z = 6;
+                h.setCurrentPosition(hero_pos);
+                h.setCastleOffset(hero_pos);
                 h.speed = default_hero_speed;
                 i++;
             }
@@ -244,12 +244,6 @@ namespace game
         public void addWorker(CWorker _new_worker)
         {
             CInGameAwards.Instance.addProgress("workers_ready", 1);
-            Vector3 pos = transform.position;
-            GameObject wp = CommonIncludes.getChildGameObject(this.gameObject, "waypoint");
-            if (wp) {
-                pos = wp.transform.position;
-            }
-
             // Replaces the pooled worker in the next free slot instead of adding to the list. The
             // worker it displaces is no longer held by this list.
             workers[workersCount] = _new_worker;         
@@ -470,16 +464,15 @@ namespace game
                 CWorker w = workers[i];
                 Vector3 wpos = w.gameObject.transform.position;
                 wpos.z = enemy_bounds.center.z;
-                bool find = enemy_bounds.Contains(wpos);
-                if (find)
+                if (enemy_bounds.Contains(wpos))
                 {
                     CUniversalObject obj = w.getTarget();
                     if (obj) {
                         removeWorkerTarget(obj, true);
                         w.removeTarget(obj);
-                        AudioSource a = this.gameObject.GetComponent<AudioSource>();
-                        a.clip = scary_sound;
-                        a.Play();
+                        AudioSource audio = this.gameObject.GetComponent<AudioSource>();
+                        audio.clip = scary_sound;
+                        audio.Play();
                     }
 
                     w.moveBackPanic();

@@ -49,8 +49,8 @@ namespace game
         {
             if (from >= points.Count || to >= points.Count)
                 return false;
-            int type = 0; //точка на которой находимся сейчас
-            int tempType; //точка в соседях
+            int depth = 0; //глубина, на которой находимся сейчас
+            int child_depth; //глубина соседа
             bool finish = false;
             List<Point> queue = new List<Point>();
             List<Point> newQueue = new List<Point>();
@@ -61,7 +61,7 @@ namespace game
             }
             // The root counts as visited, so a search that is not looking for it never queues it
             // again.
-            points[from].search_type = type;
+            points[from].search_type = depth;
             queue.Add(points[from]);
             newQueue.Clear();
             while (!finish)
@@ -79,11 +79,11 @@ namespace game
                         {
                             continue;
                         }
-                        tempType = queue[i].childs[j].search_type;
-                        if (tempType == -1 || finish)
+                        child_depth = queue[i].childs[j].search_type;
+                        if (child_depth == -1 || finish)
                         {
                             queue[i].childs[j].search_parent = queue[i];
-                            queue[i].childs[j].search_type = type + 1;
+                            queue[i].childs[j].search_type = depth + 1;
                             newQueue.Add(queue[i].childs[j]);
                         }
                     }
@@ -98,7 +98,7 @@ namespace game
                 queue = newQueue;
                 newQueue = temp;
                 newQueue.Clear();
-                type++;
+                depth++;
             }
             return true;
         }

@@ -128,10 +128,10 @@ namespace game
             {
                 if (weathers[i].weather_type == _type)
                 {
-                    GameObject to_object = CommonIncludes.getChildGameObject(CommonIncludes.getChildGameObject(this.gameObject, "image" + i), "flash");
-                    if(to_object){
-                        to_object.GetComponent<ParticleSystem>().Clear();
-                        to_object.GetComponent<ParticleSystem>().Play();
+                    GameObject flash = CommonIncludes.getChildGameObject(CommonIncludes.getChildGameObject(this.gameObject, "image" + i), "flash");
+                    if(flash){
+                        flash.GetComponent<ParticleSystem>().Clear();
+                        flash.GetComponent<ParticleSystem>().Play();
                     }
                     if(CSoundManager.Instance){
                         audio_source.volume = CSoundManager.Instance.sound_volume;

@@ -40,14 +40,12 @@ namespace game
 		private List<String> playersNames;
 		private int activeIndex;
 		private int maxPlayerCount = 5;
-		private int plauerDifficulty;
 		private bool flagNotReSetDifficulty = false;
 		/// <summary>
 		/// Sentinel returned when no last player is stored; safetyLoadProfile treats it as a
 		/// successful load so that no error is shown on first launch.
 		/// </summary>
 		private string defaultValue = "%#$!";
-		static private InputField.OnValidateInput av;
 		
 		
 		
@@ -195,10 +193,10 @@ namespace game
 		    if(createPanel.activeSelf)  return;
 		    if(mesagePanel.activeSelf)  return;
 		    
-		    float ms = Camera.main.ScreenToWorldPoint(Input.mousePosition).y;
+		    float mouseY = Camera.main.ScreenToWorldPoint(Input.mousePosition).y;
 		    for(int i = 0; i < playersNames.Count; ++i)
 		    {
-		        if(Math.Abs(textFields[i].transform.position.y - ms) < epsilon)
+		        if(Math.Abs(textFields[i].transform.position.y - mouseY) < epsilon)
 		        {
 		            setActiveIndex(i);
 		            break;
@@ -295,7 +293,7 @@ namespace game
 		{
 			if(activeIndex >= playersNames.Count)	return;
 		    
-		    string buf = playersNames[activeIndex];
+		    string playerName = playersNames[activeIndex];
 		    playersNames.RemoveAt(activeIndex);
 		    if(activeIndex >= playersNames.Count && activeIndex > 0)
 		        setActiveIndex(activeIndex - 1);
@@ -303,7 +301,7 @@ namespace game
 		    fillPlayersName();
 		    activateDeletePanel(false);
 		    
-		    CProfileManager.Instance.deleteProfile(buf);
+		    CProfileManager.Instance.deleteProfile(playerName);
 		    if (playersNames.Count <= 0)
 	        {
 	            activateCreatePanel(true);
@@ -321,8 +319,8 @@ namespace game
 		{
 		    if(activeIndex >= playersNames.Count)	return;
 		    
-		    string buf = playersNames[activeIndex];
-		    if(safetyLoadProfile(buf, 0))
+		    string playerName = playersNames[activeIndex];
+		    if(safetyLoadProfile(playerName, 0))
             {
                 CProfileManager.SetInt("last_player_Difficulty", 0);
                 setActivModeButtons(0);

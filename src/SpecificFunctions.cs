@@ -37,7 +37,7 @@ namespace game
 					gameObject.GetComponent<CUniversalObject> ().finishWorking ();
 					gameObject.GetComponent<CWorker> ().setIdleState ();
 					gameObject.GetComponent<CWorker> ().setCastleOffset (CUnitController.Instance.getCastleWorkerOffset ());
-					CUnitController.Instance.addWorker (gameObject.GetComponent<CWorker> () as CWorker);
+					CUnitController.Instance.addWorker (gameObject.GetComponent<CWorker> ());
 			}
 		}
 
@@ -101,8 +101,8 @@ namespace game
 				// Used only if no branch matches; each known kind reads its own limit from the
 				// level controller.
 				int upgrade_count = 2;
-				int canPlaceMine = 0;
-				int canNotPlaceMine = 0;
+				int artefact_bonus = 0;
+				int artefact_upgrade_bonus = 0;
 		
 				// Replaces any earlier price so upgrades restart from the first tier.
 				config.upgrade_price=new CStageUpgrade();
@@ -113,29 +113,29 @@ namespace game
 						kind = "mill";
 						upgrade_count = CLevelController.Instance.mill_upgrade_count;
 						if (CUpArtefactsPanel.Instance.isEnableArtefact ("artef8")) {	
-								canPlaceMine = 4;
-								canNotPlaceMine = 7;
+								artefact_bonus = 4;
+								artefact_upgrade_bonus = 7;
 						}
 					
 						// The artefact raises base income by 4 and the next tier's income by 7,
 						// e.g. mill food 24 now and 42 after the upgrade.
-						config.getStageByName ("default_mill").income.income_res.food = 20 + canPlaceMine;
+						config.getStageByName ("default_mill").income.income_res.food = 20 + artefact_bonus;
 					if (config.name == "build_place") {
 						CommonIncludes.getChildGameObject(gameObject, "arrow/arrow_marker").GetComponent<SpriteRenderer>().sprite=Resources.Load<Sprite>("arrow_rain");
 					}else{
 						CommonIncludes.getChildGameObject(gameObject, "arrow/arrow_marker").GetComponent<SpriteRenderer>().sprite=Resources.Load<Sprite>("arrow_wave");	
 					}
 						config.upgrade_price.need.need_res = new CResource (0, 60, 20, 0, 0);
-						config.upgrade_price.income.food = 35 + canNotPlaceMine;
+						config.upgrade_price.income.food = 35 + artefact_upgrade_bonus;
 				} else if (config.getCurrentStage ().stage_name.Contains ("mine")) {
 						kind = "mine";
 						upgrade_count = CLevelController.Instance.mine_upgrade_count;
 						if (CUpArtefactsPanel.Instance.isEnableArtefact ("artef4")) {	
-								canPlaceMine = 4;
-								canNotPlaceMine = 7;
+								artefact_bonus = 4;
+								artefact_upgrade_bonus = 7;
 						}
 					
-						config.getStageByName ("default_mine").income.income_res.gold = 20 + canPlaceMine;
+						config.getStageByName ("default_mine").income.income_res.gold = 20 + artefact_bonus;
 					if (config.name == "build_place") {
 						CommonIncludes.getChildGameObject(gameObject, "arrow/arrow_marker").GetComponent<SpriteRenderer>().sprite=Resources.Load<Sprite>("arrow_wind");
 					}else{
@@ -143,24 +143,24 @@ namespace game
 					}
 				
 						config.upgrade_price.need.need_res = new CResource (40, 60, 0, 0, 0);
-						config.upgrade_price.income.gold = 35 + canNotPlaceMine;
+						config.upgrade_price.income.gold = 35 + artefact_upgrade_bonus;
 			
 				} else if (config.getCurrentStage ().stage_name.Contains ("lumbercamp")) {
 						kind = "lumbercamp";
 						upgrade_count = CLevelController.Instance.lumbercamp_upgrade_count;
 						if (CUpArtefactsPanel.Instance.isEnableArtefact ("artef5")) {	
-								canPlaceMine = 4;
-								canNotPlaceMine = 7;
+								artefact_bonus = 4;
+								artefact_upgrade_bonus = 7;
 						}
 					
-						config.getStageByName ("default_lumbercamp").income.income_res.wood = 20 + canPlaceMine;
+						config.getStageByName ("default_lumbercamp").income.income_res.wood = 20 + artefact_bonus;
 					if (config.name == "build_place") {
 						CommonIncludes.getChildGameObject(gameObject, "arrow/arrow_marker").GetComponent<SpriteRenderer>().sprite=Resources.Load<Sprite>("arrow_rain");
 					}else{
 						CommonIncludes.getChildGameObject(gameObject, "arrow/arrow_marker").GetComponent<SpriteRenderer>().sprite=Resources.Load<Sprite>("arrow_sun");	
 					}
 						config.upgrade_price.need.need_res = new CResource (60, 0, 20, 0, 0);
-						config.upgrade_price.income.wood = 35 + canNotPlaceMine;
+						config.upgrade_price.income.wood = 35 + artefact_upgrade_bonus;
 			
 				} else if (config.getCurrentStage ().stage_name.Contains ("fairy")) {
 						kind = "fairy";
@@ -370,7 +370,7 @@ namespace game
 				// Later tiers need one "decor" item added to the fresh, empty object list.
 				config.upgrade_price=new CStageUpgrade();
 		
-				int canPlaceMine = 0;
+				int artefact_upgrade_bonus = 0;
 				
 				if (config.getCurrentStage ().stage_name.Contains ("mill")) {
 						kind = "mill";
@@ -380,9 +380,9 @@ namespace game
 						config.upgrade_price.need.need_object.Add (new CObjectCount ("decor", 1));
 						if (CUpArtefactsPanel.Instance.isEnableArtefact ("artef8")) {	
 								// Artefact bonus at this tier is 10, e.g. 60 instead of 50.
-								canPlaceMine = 10;
+								artefact_upgrade_bonus = 10;
 						}
-						config.upgrade_price.income.food = 50 + canPlaceMine;
+						config.upgrade_price.income.food = 50 + artefact_upgrade_bonus;
 				} else if (config.getCurrentStage ().stage_name.Contains ("mine")) {
 						kind = "mine";
 						upgrade_count = CLevelController.Instance.mine_upgrade_count;
@@ -390,9 +390,9 @@ namespace game
 						config.upgrade_price.need.need_res = new CResource (60, 60, 0, 0, 0);
 						config.upgrade_price.need.need_object.Add (new CObjectCount ("decor", 1));
 						if (CUpArtefactsPanel.Instance.isEnableArtefact ("artef4")) {	
-								canPlaceMine = 10;
+								artefact_upgrade_bonus = 10;
 						}
-						config.upgrade_price.income.gold = 50 + canPlaceMine;
+						config.upgrade_price.income.gold = 50 + artefact_upgrade_bonus;
 				} else if (config.getCurrentStage ().stage_name.Contains ("lumbercamp")) {
 						kind = "lumbercamp";
 						upgrade_count = CLevelController.Instance.lumbercamp_upgrade_count;
@@ -400,9 +400,9 @@ namespace game
 						config.upgrade_price.need.need_res = new CResource (40, 0, 40, 0, 0);
 						config.upgrade_price.need.need_object.Add (new CObjectCount ("decor", 1));
 						if (CUpArtefactsPanel.Instance.isEnableArtefact ("artef5")) {	
-								canPlaceMine = 10;
+								artefact_upgrade_bonus = 10;
 						}
-						config.upgrade_price.income.wood = 50 + canPlaceMine;
+						config.upgrade_price.income.wood = 50 + artefact_upgrade_bonus;
 
 				} else if (config.getCurrentStage ().stage_name.Contains ("fairy")) {
 						kind = "fairy";	
@@ -457,23 +457,20 @@ namespace game
 	
 		public void oldmanGoHome () //old man
 		{
-				int i = 0;
-				CObjectConfig config = gameObject.GetComponent<CUniversalObject> ().config;
+				int target_point = 0;
 				if (CommonIncludes.getChildGameObject (gameObject, "second_point")) {
 						// Walks to the waypoint nearest "second_point"; without that child it
 						// walks to waypoint 0.
-						i = CWaypoins.Instance.getNearPoint (CommonIncludes.getChildGameObject (gameObject, "second_point").transform.position);
+						target_point = CWaypoins.Instance.getNearPoint (CommonIncludes.getChildGameObject (gameObject, "second_point").transform.position);
 				}
 		
 				is_object_move = true;
 				gameObject.GetComponent<CPeople> ().setPrefixText ("run_");
-				gameObject.GetComponent<CPeople> ().moveTo (i);
+				gameObject.GetComponent<CPeople> ().moveTo (target_point);
 		}
 
 		public void workerGoToCastle ()
 		{//workers
-				CObjectConfig config = gameObject.GetComponent<CUniversalObject> ().config;
-		
 				is_worker_move_home = true;
 				// Reparented under the unit controller so it outlives this building.
 				gameObject.transform.parent = CUnitController.Instance.transform;

@@ -79,8 +79,8 @@ namespace game
             }
             TextAsset instruction = Resources.Load<TextAsset>(configName);
             String textResourceName = instructionRegex.Match(instruction.text).Groups[1].Value;
-            TextAsset stings = Resources.Load<TextAsset>(textResourceName);
-            return stings.text;
+            TextAsset textResource = Resources.Load<TextAsset>(textResourceName);
+            return textResource.text;
         }
 
         private void fillDictionary(string text)
