@@ -16,7 +16,6 @@ namespace game
     {
         public GameObject bubble;
         private CUniversalObject hit_object;
-        private CUniversalObject hit_button;
         private string bubble_title;
         private CStageUpgrade hit_button_price;
 
@@ -60,7 +59,6 @@ namespace game
             // coroutine hides the bubble.
             StartCoroutine(show());
             hit_object = _object;
-            hit_button = null;
 
             // A non-zero offset on the current stage overrides the object's own bubble_offset. A
             // stage offset of exactly zero therefore cannot override anything.

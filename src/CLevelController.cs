@@ -36,7 +36,6 @@ public class CLevelController : MonoBehaviour
 	private List<CInventoryObject> inventory_list;
 	public bool mouse_with_weather;
 	private CUniversalObject current_press_object;
-	private CUniversalObject current_hit_object;
 	/// <summary>
 	/// -1 means no firework countdown; 0 or more counts seconds since the level was completed.
 	/// </summary>
@@ -114,14 +113,10 @@ public class CLevelController : MonoBehaviour
 
 		if (need_show)
 		{
-			int food = res.food;
-			int wood = res.wood;
-			int gold = res.gold;
-			int repute = res.repute;
-			showIncomeText(RESOURCE_TYPE.E_FOOD, food);
-			showIncomeText(RESOURCE_TYPE.E_WOOD, wood);
-			showIncomeText(RESOURCE_TYPE.E_GOLD, gold);
-			showIncomeText(RESOURCE_TYPE.E_REPUTE, repute);
+			showIncomeText(RESOURCE_TYPE.E_FOOD, res.food);
+			showIncomeText(RESOURCE_TYPE.E_WOOD, res.wood);
+			showIncomeText(RESOURCE_TYPE.E_GOLD, res.gold);
+			showIncomeText(RESOURCE_TYPE.E_REPUTE, res.repute);
 		}
 
 		AudioSource source = gameObject.GetComponent<AudioSource> ();
@@ -209,7 +204,6 @@ public class CLevelController : MonoBehaviour
 
 		if (CommonIncludes.getChildGameObject(gameObject, "level_number_text") && TextReplaceController.instance && CGameController.Instance)
 		{
-			string tmp = string.Empty;
 			int tmp_level = 0;
 			if (CGameController.Instance)
 				tmp_level = CGameController.Instance.current_level;
@@ -219,8 +213,7 @@ public class CLevelController : MonoBehaviour
 			string level_str = (tmp_level % 100).ToString();
 			if (tmp_level > 100)
 				level_str += (tmp_level > 1000) ? "(B)" : "(A)";
-			tmp = TextReplaceController.instance.getTextWithParameter<string>("Level", level_str);
-			CommonIncludes.getChildGameObject(gameObject, "level_number_text").GetComponent<Text>().text = tmp;
+			CommonIncludes.getChildGameObject(gameObject, "level_number_text").GetComponent<Text>().text = TextReplaceController.instance.getTextWithParameter<string>("Level", level_str);
 		}
 
 		level_results_panel = CommonIncludes.getChildGameObject(gameObject, "level_result_panel");
@@ -461,13 +454,11 @@ public class CLevelController : MonoBehaviour
 
 	public void showBubble(CUniversalObject _object)
 	{
-		current_hit_object = _object;
 		gameObject.GetComponent<CBubble>().showObjectBubble(_object);
 	}
 
 	public void hideBubble()
 	{
-		current_hit_object = null;
 		gameObject.GetComponent<CBubble>().hideBubble();
 	}
 
@@ -647,14 +638,14 @@ public class CLevelController : MonoBehaviour
 
 	public Vector3 interfacePosition(Vector3 pos)
 	{
-		RectTransform rn_transform = GetComponent<RectTransform>();
+		RectTransform rect_transform = GetComponent<RectTransform>();
 		Vector2 ViewportPosition = Camera.main.WorldToViewportPoint(pos);
 
 		// The x offset is scaled by aspect over 16:9. For example, at 4:3 it is about 0.75, which
 		// pulls x toward the centre.
-		float y_mod = (Camera.main.aspect/1.7777778f);
-		Vector2 result = new Vector2((ViewportPosition.x * rn_transform.sizeDelta.x - rn_transform.sizeDelta.x * 0.5f) * y_mod,
-		                             ViewportPosition.y * rn_transform.sizeDelta.y - rn_transform.sizeDelta.y * 0.5f);
+		float aspect_modif = (Camera.main.aspect/1.7777778f);
+		Vector2 result = new Vector2((ViewportPosition.x * rect_transform.sizeDelta.x - rect_transform.sizeDelta.x * 0.5f) * aspect_modif,
+		                             ViewportPosition.y * rect_transform.sizeDelta.y - rect_transform.sizeDelta.y * 0.5f);
 		return result;
 	}
 

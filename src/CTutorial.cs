@@ -211,9 +211,9 @@ namespace game {
           var rect = CLevelController.Instance.GetComponent<RectTransform>();
           // Maps the target from viewport space to the canvas, centred at zero. Example: viewport
           // x 0.75 on a 1920 wide canvas gives 480, then scaled by aspect / 16:9.
-          var wspos = (Vector2)Camera.main.WorldToViewportPoint(hint_pos);
+          var viewport_pos = (Vector2)Camera.main.WorldToViewportPoint(hint_pos);
           var aspect_modif = Camera.main.aspect / 1.777777777778f;
-          var pos2d = new Vector2((wspos.x * rect.sizeDelta.x - rect.sizeDelta.x * 0.5f) * aspect_modif, wspos.y * rect.sizeDelta.y - rect.sizeDelta.y * 0.5f);
+          var pos2d = new Vector2((viewport_pos.x * rect.sizeDelta.x - rect.sizeDelta.x * 0.5f) * aspect_modif, viewport_pos.y * rect.sizeDelta.y - rect.sizeDelta.y * 0.5f);
           hint_image.GetComponent<RectTransform>().anchoredPosition = pos2d;
         }
         else {

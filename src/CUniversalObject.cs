@@ -21,7 +21,6 @@ namespace game
         public int place_pos { get; private set; }
         public CObjectConfig config;
 
-        private Renderer rend;
         private AudioSource stage_sound;
         private GameObject main_image;
         /// <summary>
@@ -68,10 +67,9 @@ namespace game
         {
             is_mouse_enter = false;
             is_object_work = false;
-            rend = gameObject.GetComponent<Renderer>();
             // Each object gets its own AudioSource, so the stage loops and end sounds of different
             // objects play independently.
-            stage_sound = gameObject.AddComponent<AudioSource>() as AudioSource;
+            stage_sound = gameObject.AddComponent<AudioSource>();
             stage_sound.volume = 0.2f;
 
             main_image = CommonIncludes.getChildGameObject(gameObject, "main_image");
@@ -308,10 +306,10 @@ namespace game
             // A result other than -1 is the index of a dangerous waypoint on the route from the
             // units to this object. That waypoint gets the CDisappear effect and the click is
             // refused.
-            int workers_go_through_danger_road = CWaypoins.Instance.isRoadDanger(CUnitController.Instance.getPlacePos(), place_pos);
-            if (workers_go_through_danger_road != -1)
+            int danger_point = CWaypoins.Instance.isRoadDanger(CUnitController.Instance.getPlacePos(), place_pos);
+            if (danger_point != -1)
             {
-                Vector3 dng_pos = CWaypoins.Instance.getPoint(workers_go_through_danger_road).position;
+                Vector3 dng_pos = CWaypoins.Instance.getPoint(danger_point).position;
                 CLevelController.Instance.GetComponentInChildren<CDisappear>().Show(dng_pos);
                 showMarker_X(true);
                 return;
@@ -371,7 +369,7 @@ namespace game
                 if (CGameController.Instance)
                 {
                     CGameController.Instance.setCursor(CURSOR_TYPE.HIT_CURSOR);
-                };
+                }
             }
         }
 
@@ -522,7 +520,7 @@ namespace game
             for (int i = 0; i < config.arr_stage[config.current_stage - 1].animation.start_anim.Count; i++)
             {
                 GameObject anim_node = CommonIncludes.getChildGameObject(gameObject, config.arr_stage[config.current_stage - 1].animation.start_anim[i].node);
-                // The node name this targets the object itself instead of a child.
+                // The node name "this" targets the object itself instead of a child.
                 if (config.arr_stage[config.current_stage - 1].animation.start_anim[i].node == "this")
                 {
                     anim_node = gameObject;
@@ -777,10 +775,10 @@ namespace game
         /// </summary>
         public Vector3 getOffsetPosition()
         {
-            string visible_post_name = string.Empty;
+            string offset_point_suffix = string.Empty;
             if (worker_offset_point_number > 0)
             {
-                visible_post_name = (worker_offset_point_number + 1).ToString();
+                offset_point_suffix = (worker_offset_point_number + 1).ToString();
             }
 
             if (config.getCurrentStage().worker_count > 0)
@@ -788,10 +786,9 @@ namespace game
                 worker_offset_point_number = (worker_offset_point_number + 1) % config.getCurrentStage().worker_count;
             }
 
-            if (CommonIncludes.getChildGameObject(gameObject, "offset_point" + visible_post_name))
+            if (CommonIncludes.getChildGameObject(gameObject, "offset_point" + offset_point_suffix))
             {
-                Vector3 offset_position = new Vector3(0, 0, 0);
-                offset_position = CommonIncludes.getChildGameObject(gameObject, "offset_point" + visible_post_name).transform.localPosition;
+                Vector3 offset_position = CommonIncludes.getChildGameObject(gameObject, "offset_point" + offset_point_suffix).transform.localPosition;
                 return transform.position + offset_position;
             }
             return CWaypoins.Instance.getPoint(place_pos).position;
