@@ -552,7 +552,8 @@ public class CLevelController : MonoBehaviour
 			Time.timeScale = 0f;
 		} else {
 			// A dialog still open keeps the level paused until it is read.
-			Time.timeScale = (gameObject.GetComponent<CDialog>() && gameObject.GetComponent<CDialog>().dialog_panel.activeSelf) ? 0f : 1f;
+			CDialog dialog = gameObject.GetComponent<CDialog>();
+			Time.timeScale = (dialog && dialog.dialog_panel.activeSelf) ? 0f : 1f;
 		}
 		// Uses CSoundManager.Instance without the null check used elsewhere.
 		CSoundManager.Instance.buttonClick ();
